@@ -1,0 +1,11 @@
+using TMPro;
+
+using DG.Tweening;
+
+using UnityEngine;
+using UnityEngine.UI;
+
+using strange.extensions.mediation.impl;
+using strange.framework.impl;
+
+using Spine.Unity;

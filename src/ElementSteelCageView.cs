@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public sealed class ElementSteelCageView : ElementRetainAbstractView
+{
+    /// <summary>
+    /// Adds nothing beyond the base behaviour.
+    /// </summary>
+    public override void startDestroying()
+    {
+        base.startDestroying();
+    }
+}

@@ -1,0 +1,22 @@
+/// <summary>
+/// Crystals spawn at the top border with colour NONE unless a colour is given.
+/// </summary>
+public sealed class MechanicChargingCrystal : MechanicSpawnableAbstract
+{
+	public MechanicChargingCrystal () : base (ElementType.CHARGING_CRYSTAL, SpawningBorder.TOP) {}
+
+
+	public override IElement createElement ()
+	{
+		return createElement (ElementColor.NONE);
+	}
+
+
+	public IElement createElement (ElementColor color)
+	{
+		IElement element = base.createElement ();
+		elementCreator.EnsureElementColor (element, color);
+
+		return element;
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// All behaviour comes from PopupView.
+/// </summary>
+public class ServerDataLoadFailedView : PopupView
+{
+
+}
