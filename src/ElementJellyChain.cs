@@ -54,7 +54,7 @@ public sealed class ElementJellyChain : ElementCageAbstract, IElementMatchable
 		// The chain matches whatever its held element matches; an empty or unmatchable one never
 		// does.
 		var element = getProtegee() as IElementMatchable;
-		var matched = element != null && element.Matches(pattern);
+		var matched = element != null && element.Matches(pattern, null);
 		if (elementMatches != null && matched)
 		{
 			elementMatches.Add(this);

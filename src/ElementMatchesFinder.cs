@@ -139,9 +139,9 @@ public sealed class ElementMatchesFinder : ElementVisitorInterface
 				if (colMatches.Success)
 				{
 					int visitedIndex = colMatches.FindIndex(e => e == element);
-					// An L shape counts as SQUARE only when the crossing is at an end of both
+					// An L shape counts as L_SHAPE only when the crossing is at an end of both
 					// runs, for example the corner of a 3x3 L. A T or plus stays HORIZONTAL.
-					rowMatches.Shape = ((index == 0 || index == rowMatches.Count() - 1) && (visitedIndex == 0 || visitedIndex == colMatches.Count() - 1) ? MatchShape.SQUARE : MatchShape.HORIZONTAL);
+					rowMatches.Shape = ((index == 0 || index == rowMatches.Count() - 1) && (visitedIndex == 0 || visitedIndex == colMatches.Count() - 1) ? MatchShape.L_SHAPE : MatchShape.HORIZONTAL);
 					rowMatches.AddRange(colMatches.Except(new[] {element}));
 					// Only the first crossing column is added, and the shared element is left out
 					// so it is not counted twice.
@@ -168,8 +168,8 @@ public sealed class ElementMatchesFinder : ElementVisitorInterface
 				{
 					int visitedIndex = rowMatches.FindIndex(e => e == element);
 					// The same end-of-both-runs rule applies, turning a vertical match into
-					// SQUARE.
-					colMatches.Shape = ((visitedIndex == 0 || visitedIndex == rowMatches.Count() - 1) && (index == 0 || index == colMatches.Count() - 1) ? MatchShape.SQUARE : MatchShape.VERTICAL);
+					// L_SHAPE.
+					colMatches.Shape = ((visitedIndex == 0 || visitedIndex == rowMatches.Count() - 1) && (index == 0 || index == colMatches.Count() - 1) ? MatchShape.L_SHAPE : MatchShape.VERTICAL);
 					colMatches.AddRange(rowMatches.Except(new[] {element}));
 					break;
 				}

@@ -432,7 +432,7 @@ public sealed class Grid
         return element;
     }
 
-    public IElement getElement (int row, int column, ElementLayer layer)
+    public IElement getElement (int row, int column, ElementLayer layer = ElementLayer.TOP)
     {
         return this.getElement (new CellHolder (row, column, layer));
     }

@@ -949,13 +949,13 @@ public class LevelCSVConfigService : ILevelConfigService
     }
 
     /// <summary>
-    /// Kakapo colors the enum does not define fall back to NONE. The pattern excludes a following
+    /// Kakapo colors the enum does not define fall back to DEFAULT_COLOR. The pattern excludes a following
     /// 'F', so "KF" casts only a feather and not a kakapo as well.
     /// </summary>
     void SetKakapo(Grid.Cell cell, string descriptor)
     {
         var parsedColor = parseNumber(descriptor, 0);
-        ElementKakapo.Color color = Enum.IsDefined(typeof(ElementKakapo.Color), parsedColor) ? (ElementKakapo.Color)parsedColor : ElementKakapo.Color.NONE;
+        ElementKakapo.Color color = Enum.IsDefined(typeof(ElementKakapo.Color), parsedColor) ? (ElementKakapo.Color)parsedColor : ElementKakapo.DEFAULT_COLOR;
         var element = mechanicKakapoFeather.CreateKakapo(color);
         setCellElement(element, cell);
     }

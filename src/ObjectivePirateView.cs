@@ -109,7 +109,7 @@ public class ObjectivePirateView : ObjectiveAbstractView {
         {
             UpdateProgress(goalData.fact);
 			// Zero or less health plays the death animation, otherwise the hit animation.
-			HunterView.Animate(goalData.fact <= 0 ? HunterView.State.DEAD : HunterView.State.HITTEN);
+			HunterView.Animate(goalData.fact <= 0 ? HunterView.State.DEFEAT : HunterView.State.DAMAGE);
         }
     }
 

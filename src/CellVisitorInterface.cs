@@ -1,0 +1,3 @@
+public interface CellVisitorInterface {
+    void VisitCell(Grid.Cell cell);
+}

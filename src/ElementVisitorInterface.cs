@@ -1,0 +1,3 @@
+public interface ElementVisitorInterface {
+    void VisitElement(IElement element);
+}
