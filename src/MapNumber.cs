@@ -1,6 +1,6 @@
 /// <summary>
 /// An island's map number, counted from 1. Made from an int by a cast, read as an int where an int
-/// is wanted; adding an int gives a MapNumber. ToString gives the plain number, which names the
+/// is wanted; adding or subtracting an int gives a MapNumber. ToString gives the plain number, which names the
 /// map prefab ("prefab/level-map/map-3"). RAINFOREST_MAP is map 4, whose goals and pirate stand on
 /// grass (GoalView, ObjectivePirateView); nothing in the code tells WINTER_MAP's number.
 /// </summary>
@@ -34,6 +34,11 @@ public struct MapNumber
     public static MapNumber operator +(MapNumber mapNumber, int count)
     {
         return new MapNumber(mapNumber.value + count);
+    }
+
+    public static MapNumber operator -(MapNumber mapNumber, int count)
+    {
+        return new MapNumber(mapNumber.value - count);
     }
 
     public override string ToString()
