@@ -1,0 +1,15 @@
+// Stand-in for the Unity engine: UnityEngine.EventSystems.PointerEventData and RaycastResult.
+namespace UnityEngine.EventSystems
+{
+    public class PointerEventData
+    {
+        public PointerEventData(EventSystem eventSystem) { }
+
+        public Vector2 position { get; set; }
+    }
+
+    public struct RaycastResult
+    {
+        public GameObject gameObject { get; set; }
+    }
+}
