@@ -2,6 +2,7 @@ using UnityEngine;
 using strange.extensions.context.api;
 using UnityEngine.UI;
 using TMPro;
+using DG.Tweening;
 
 /// <summary>
 /// Booster shop popup. The offers and art depend on the static boosterType, which must be set

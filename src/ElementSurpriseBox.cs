@@ -1,6 +1,5 @@
 using strange.extensions.pool.api;
 using UnityEngine;
-using Mechanic;
 using System.Collections.Generic;
 
 

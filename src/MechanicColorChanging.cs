@@ -1,4 +1,3 @@
-using Elements.Special.ColorChanging;
 
 
 public sealed class MechanicColorChanging : MechanicSpawnableAbstract
