@@ -1,7 +1,7 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity.FB). No sign-in service is rebuilt: the SDK is
 // ready at once and logged out, and a login is cancelled unless a test's own call has put an account on
 // this device. Once logged in, the Graph queries that the game sends are answered from that account.
-// Every result is delivered on the main loop at the next frame, as the SDK's dialogs and requests answer later.
+// Every result is delivered on the main loop at the start of the next frame, as the SDK's dialogs and requests answer later.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -22,12 +22,10 @@ namespace Facebook.Unity
 		private static Account account;
 		private static bool loggedIn;
 		private static int lastRequestId;
-		private static List<Action> pending = new List<Action>();
 
 		static FB()
 		{
-			EngineLoop.Advance += deltaTime => RunPending();
-			EngineLoop.Resetting += () => { account = null; loggedIn = false; lastRequestId = 0; pending.Clear(); };
+			EngineLoop.Resetting += () => { account = null; loggedIn = false; lastRequestId = 0; };
 		}
 
 		// Stand-in only, for a test's own call: the Facebook account on this device, which accepts the next login prompts.
@@ -198,17 +196,7 @@ namespace Facebook.Unity
 		{
 			if (callback != null)
 			{
-				pending.Add(() => callback(result));
-			}
-		}
-
-		private static void RunPending()
-		{
-			List<Action> due = pending;
-			pending = new List<Action>();
-			foreach (Action deliver in due)
-			{
-				deliver();
+				EngineLoop.AtNextFrameStart(() => callback(result));
 			}
 		}
 	}
