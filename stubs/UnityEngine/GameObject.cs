@@ -140,6 +140,7 @@ namespace UnityEngine
 				return transform;
 			}
 			Component component = (Component)Activator.CreateInstance(componentType, true);
+			ObjectCloner.InitSerializedFields(component);
 			Attach(component);
 			MonoBehaviour behaviour = component as MonoBehaviour;
 			if (behaviour != null && IsLive && activeInHierarchy)

@@ -113,6 +113,43 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>
+		/// What Unity's serializer gives a new component: serialized strings, arrays, lists and
+		/// serializable classes are empty rather than null.
+		/// </summary>
+		internal static void InitSerializedFields(object target)
+		{
+			for (Type type = target.GetType(); type != null && !engineBases.Contains(type) && !IsEngineState(type); type = type.BaseType)
+			{
+				foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (field.IsInitOnly || field.IsNotSerialized || field.GetValue(target) != null
+						|| !field.IsPublic && field.GetCustomAttribute<SerializeField>() == null)
+					{
+						continue;
+					}
+					Type fieldType = field.FieldType;
+					if (fieldType == typeof(string))
+					{
+						field.SetValue(target, "");
+					}
+					else if (fieldType.IsArray)
+					{
+						field.SetValue(target, Array.CreateInstance(fieldType.GetElementType(), 0));
+					}
+					else if (fieldType.IsGenericType && fieldType.GetGenericTypeDefinition() == typeof(List<>))
+					{
+						field.SetValue(target, Activator.CreateInstance(fieldType));
+					}
+					else if (fieldType.IsClass && fieldType.IsSerializable && !fieldType.IsAbstract && !typeof(Object).IsAssignableFrom(fieldType)
+						&& !typeof(Delegate).IsAssignableFrom(fieldType) && fieldType.GetConstructor(Type.EmptyTypes) != null)
+					{
+						field.SetValue(target, Activator.CreateInstance(fieldType));
+					}
+				}
+			}
+		}
+
 		private static object CopyValue(object value, Dictionary<Object, Object> map, bool engineState)
 		{
 			if (value == null)
