@@ -52,8 +52,8 @@ namespace Facebook.Unity
 			loggedIn = false;
 		}
 
-		// The login dialog (opened by FBLogin): accepted by the account on this device, cancelled without one.
-		internal static void LogIn(FacebookDelegate<IResult> callback)
+		// The login dialog: accepted by the account on this device, cancelled without one.
+		public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
 		{
 			loggedIn = account != null;
 			FacebookResult result = loggedIn

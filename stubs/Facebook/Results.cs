@@ -1,5 +1,5 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity: IResult, IGraphResult, IShareResult,
-// IAppRequestResult, FacebookDelegate<T>, HttpMethod).
+// IAppRequestResult, ILoginResult, FacebookDelegate<T>, HttpMethod).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -33,8 +33,12 @@ namespace Facebook.Unity
 	{
 	}
 
+	public interface ILoginResult : IResult
+	{
+	}
+
 	// One result type for every call: an error, a cancelled dialog, or a dictionary (and a picture).
-	internal sealed class FacebookResult : IGraphResult, IShareResult, IAppRequestResult
+	internal sealed class FacebookResult : IGraphResult, IShareResult, IAppRequestResult, ILoginResult
 	{
 		public string Error { get; set; }
 		public IDictionary<string, object> ResultDictionary { get; set; }

@@ -22,6 +22,7 @@ namespace UnityEngine
         }
 
         public float volume { get; set; } = 1f;
+        public bool mute { get; set; }
         public float time { get; private set; }
         public bool isPlaying { get { return playing.Contains(this); } }
 

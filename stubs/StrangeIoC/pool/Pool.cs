@@ -1,4 +1,4 @@
-// Stand-in for StrangeIoC (strange.extensions.pool.impl: Pool, Pool<T>, QueuePool<T>, PoolException).
+// Stand-in for StrangeIoC (strange.extensions.pool.impl: Pool, Pool<T>, PoolException).
 using System;
 using System.Collections.Generic;
 using strange.extensions.pool.api;
@@ -61,8 +61,8 @@ namespace strange.extensions.pool.impl
 			return takeAvailable();
 		}
 
-		/// <summary>Takes the next available instance out; a queue pool takes the oldest.</summary>
-		protected virtual object takeAvailable()
+		/// <summary>Takes the last instance given back.</summary>
+		private object takeAvailable()
 		{
 			object instance = availableInstances.Last.Value;
 			availableInstances.RemoveLast();
@@ -104,17 +104,6 @@ namespace strange.extensions.pool.impl
 		public new T GetInstance()
 		{
 			return (T)base.GetInstance();
-		}
-	}
-
-	/// <summary>A pool that hands out the instance that has waited longest.</summary>
-	public class QueuePool<T> : Pool<T>
-	{
-		protected override object takeAvailable()
-		{
-			object instance = availableInstances.First.Value;
-			availableInstances.RemoveFirst();
-			return instance;
 		}
 	}
 }
