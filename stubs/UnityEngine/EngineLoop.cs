@@ -38,7 +38,10 @@ namespace UnityEngine
 		/// <summary>Exceptions that scripts threw inside the loop (Unity logs them and goes on).</summary>
 		public static readonly List<Exception> Exceptions = new List<Exception>();
 
-		/// <summary>Runs one frame of the given length in seconds.</summary>
+		/// <summary>
+		/// Runs one frame of the given length in seconds. Behaviours made during the frame's updates
+		/// start before LateUpdate, as Unity's delayed Start calls do.
+		/// </summary>
 		public static void Frame(float deltaTime)
 		{
 			Time.frameCount++;
@@ -65,6 +68,7 @@ namespace UnityEngine
 			{
 				Guard(() => Advance(Time.deltaTime));
 			}
+			StartNewBehaviours();
 			foreach (MonoBehaviour behaviour in Running())
 			{
 				SendMessage(behaviour, "LateUpdate");

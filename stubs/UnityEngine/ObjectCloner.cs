@@ -141,7 +141,7 @@ namespace UnityEngine
 					{
 						field.SetValue(target, Activator.CreateInstance(fieldType));
 					}
-					else if (fieldType.IsClass && fieldType.IsSerializable && !fieldType.IsAbstract && !typeof(Object).IsAssignableFrom(fieldType)
+					else if (fieldType.IsClass && (fieldType.Attributes & TypeAttributes.Serializable) != 0 && !fieldType.IsAbstract && !typeof(Object).IsAssignableFrom(fieldType)
 						&& !typeof(Delegate).IsAssignableFrom(fieldType) && fieldType.GetConstructor(Type.EmptyTypes) != null)
 					{
 						field.SetValue(target, Activator.CreateInstance(fieldType));
@@ -182,7 +182,7 @@ namespace UnityEngine
 				}
 				return list;
 			}
-			if (!engineState && type.IsClass && type != typeof(string) && type.IsSerializable)
+			if (!engineState && type.IsClass && type != typeof(string) && (type.Attributes & TypeAttributes.Serializable) != 0)
 			{
 				object copy = Activator.CreateInstance(type, true);
 				CopyFields(value, copy, map);
