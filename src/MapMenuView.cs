@@ -146,6 +146,11 @@ public class MapMenuView : View, ObserverInterface
 		popupCommand.Execute(PopupType.LIFE_SHOP);
 	}
 
+	public void OnDailyBonusClicked()
+	{
+		popupCommand.Execute(PopupType.DAILY_BONUS_WHEEL);
+	}
+
 	public void OnCoinPotClicked()
 	{
 		if (tutorialShroudCoinPotIcon != null)
