@@ -1,9 +1,15 @@
-// Stand-in for the Unity engine: UnityEngine.Random, backed by System.Random.
+// Stand-in for the Unity engine: UnityEngine.Random, backed by System.Random. Each run of the frame loop
+// (EngineLoop.Reset) starts from the same seed, so runs are repeatable like the loop's time.
 namespace UnityEngine
 {
     public static class Random
     {
-        static readonly System.Random rng = new System.Random();
+        static System.Random rng = new System.Random(0);
+
+        static Random()
+        {
+            EngineLoop.Resetting += () => rng = new System.Random(0);
+        }
 
         // max is exclusive; equal bounds give min; reversed bounds give a value in (max, min].
         public static int Range(int min, int max)
