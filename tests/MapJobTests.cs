@@ -1,0 +1,200 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>Map jobs (issue 11): launch, islands, level icons, return from a level, map events, birdpedia.</summary>
+public class MapJobTests
+{
+	/// <summary>
+	/// A player who has beaten levels 1..beaten (two stars each) and stands on level, map; the
+	/// program is then started again on that data, as a later run would.
+	/// </summary>
+	private static void LaterRun(int beaten, int level, int map = 1)
+	{
+		string folder = Game.NewRun();
+		IPlayer player = Game.StartMap().player;
+		for (int n = 1; n <= beaten; n++)
+		{
+			player.SetScore((LevelNumber)n, 1000);
+			player.SetStars((LevelNumber)n, 2);
+		}
+		player.LevelNumber = (LevelNumber)level;
+		player.MapNumber = (MapNumber)map;
+		PlayerPrefs.Save();
+		Game.Restart(folder);
+	}
+
+	/// <summary>Game.StartMap, with the Spine graphic that the menu's gift box holds.</summary>
+	private static LevelMapRoot StartMap(Action<GameObject> build = null)
+	{
+		return Game.StartMap(canvas =>
+		{
+			canvas.GetComponentInChildren<MapMenuView>(true).sgpwiGiftBox.gameObject.AddComponent<Spine.Unity.SkeletonGraphic>();
+			if (build != null)
+			{
+				build(canvas);
+			}
+		});
+	}
+
+	/// <summary>A level detail popup prefab (LEVEL_DETAIL or LEVEL_DETAIL_HARD) with its leaderboard and booster buttons.</summary>
+	private static void LevelDetailPrefab(string type)
+	{
+		GameObject prefab = Game.Prefab("prefab/popups/" + type, typeof(LevelDetailView));
+		LevelDetailView view = prefab.GetComponent<LevelDetailView>();
+		foreach (GameObject star in view.starGameObjects)
+		{
+			star.SetActive(false);
+		}
+		view.friendScoreSectionView = Game.Add<FriendScoreSectionView>(prefab);
+		view.friendScoreSectionView.botSprites = new Sprite[10];
+		BoosterButtonView[] buttons = { Game.Add<PreLevelExtraMovesButtonView>(prefab), Game.Add<PreLevelBoosterStripeBombButtonView>(prefab), Game.Add<PreLevelBoosterSuperColorButtonView>(prefab) };
+		foreach (BoosterButtonView button in buttons)
+		{
+			button.gameObject.AddComponent<UnityEngine.UI.Toggle>();
+		}
+		Game.SetField(view, "boosterButtonViews", buttons);
+		Game.Prefab("prefab/level-score-friend", typeof(FriendScoreView));
+	}
+
+	/// <summary>What Unity sends a collider's behaviour when it is clicked.</summary>
+	private static void Click(MonoBehaviour behaviour)
+	{
+		behaviour.GetType().GetMethod("OnMouseUpAsButton", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(behaviour, null);
+	}
+
+	private static T Find<T>(LevelMapRoot root) where T : Component
+	{
+		return root.GetComponentInChildren<T>(true);
+	}
+
+	private static bool CameraBusy()
+	{
+		return (bool)typeof(MainCamera).GetField("busy", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Camera.main.GetComponent<MainCamera>());
+	}
+
+	/// <summary>The side panel the map scene holds, with its navigation tab.</summary>
+	private static SettingsView AddSettings(GameObject canvas)
+	{
+		SettingsView settings = Game.Add<SettingsView>(canvas);
+		settings.mapCamera = canvas.transform.parent.GetComponentInChildren<MapCamera>(true);
+		settings.prefabPlayerMarker = Game.Prefab("test/side-marker", typeof(PlayerSideMarker));
+		settings.gNavigation.AddComponent<UnityEngine.UI.ScrollRect>();
+		settings.prefabNavigationIslandView = Game.Prefab("test/navigation-island", typeof(NavigationIslandView));
+		settings.prefabNavigationIslandView.GetComponent<NavigationIslandView>().sprIslands = new Sprite[10];
+		return settings;
+	}
+
+	[Fact]
+	public void LaterRunStaysOnTheMapWithTheMarkerOnTheCurrentLevel()
+	{
+		LaterRun(3, 4);
+		LevelMapRoot root = StartMap();
+		EngineLoop.Run(3f);
+		Game.NoScriptErrors();
+		Assert.Equal("level-map", SceneManager.GetActiveScene().name);
+		Assert.False(Find<LoadingView>(root).backDropImage.gameObject.activeSelf);
+		Assert.False(CameraBusy());
+		IslandMapView islandMapView = Find<IslandMapView>(root);
+		Assert.False(islandMapView.gInputBlocker.activeSelf);
+		LevelIconView icon = islandMapView.GetLevelIconView((LevelNumber)4);
+		PlayerMarker marker = Find<PlayerMarker>(root);
+		Assert.True(marker.gameObject.activeInHierarchy);
+		Assert.True(Vector3.Distance(icon.transform.position + marker.offset, marker.transform.position) < 0.1f);
+		Assert.True(islandMapView.GetLevelIconView((LevelNumber)3).levelIconChildView.starFulls[1].activeSelf);
+		Assert.False(icon.levelIconChildView.gLock.activeSelf);
+		Assert.True(islandMapView.GetLevelIconView((LevelNumber)5).levelIconChildView.gLock.activeSelf);
+	}
+
+	[Fact]
+	public void NextPreviousAndTheNavigationTabLoadTheIsland()
+	{
+		LaterRun(3, 4);
+		SettingsView settings = null;
+		LevelMapRoot root = StartMap(canvas => settings = AddSettings(canvas));
+		EngineLoop.Run(2f);
+		IPlayer player = root.player;
+		MapMenuView menu = Find<MapMenuView>(root);
+		IslandMapView islandMapView = Find<IslandMapView>(root);
+		Assert.False(menu.buttonPrev.gameObject.activeSelf);
+
+		menu.OnNextMapClicked();
+		EngineLoop.Run(3f);
+		Assert.Equal(2, (int)player.MapNumber);
+		Assert.NotNull(islandMapView.GetLevelIconView((LevelNumber)16));
+		Assert.Null(islandMapView.GetLevelIconView((LevelNumber)4));
+		Assert.Equal("Turtle Bay", menu.txtIslandTitle.text);
+		Assert.True(menu.buttonPrev.gameObject.activeSelf);
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType<MapTurtle>());
+		Assert.False(islandMapView.gInputBlocker.activeSelf);
+		Assert.False(CameraBusy());
+
+		menu.OnPrevMapClicked();
+		EngineLoop.Run(3f);
+		Assert.Equal(1, (int)player.MapNumber);
+		Assert.NotNull(islandMapView.GetLevelIconView((LevelNumber)4));
+
+		NavigationIslandView[] islands = settings.GetComponentsInChildren<NavigationIslandView>(true);
+		Assert.Equal(10, islands.Length);
+		islands.First(view => view.GetMapNumber() == (MapNumber)3).GoToIsland();
+		EngineLoop.Run(3f);
+		Assert.Equal(3, (int)player.MapNumber);
+		Assert.Equal("Coral Reef", menu.txtIslandTitle.text);
+		Assert.NotNull(islandMapView.GetLevelIconView((LevelNumber)32));
+		// The island already shown is not loaded again.
+		islands.First(view => view.GetMapNumber() == (MapNumber)3).GoToIsland();
+		EngineLoop.Run(1f);
+		Assert.Equal(1, (int)player.PrevMapNumber);
+		Game.NoScriptErrors();
+	}
+
+	[Fact]
+	public void TappingALevelIconOpensItsDetailUnlessLockedOrUnderTheMenu()
+	{
+		LaterRun(13, 13);
+		LevelDetailPrefab("LEVEL_DETAIL");
+		LevelDetailPrefab("LEVEL_DETAIL_HARD");
+		LevelMapRoot root = StartMap();
+		EngineLoop.Run(2f);
+		IPlayer player = root.player;
+		Transform canvas = root.transform.Find("Canvas");
+		IslandMapView islandMapView = Find<IslandMapView>(root);
+		LevelOpenCommand levelOpenCommand = Game.Get<LevelOpenCommand>(root);
+
+		Click(islandMapView.GetLevelIconView((LevelNumber)15).levelIconChildView);
+		EngineLoop.Run(0.5f);
+		Assert.Equal(LevelMapCommandAbstract.Result.FAILED, levelOpenCommand.GetResult());
+		Assert.Equal(13, (int)player.LevelNumber);
+		Assert.Null(canvas.GetComponentInChildren<LevelDetailView>());
+
+		UnityEngine.EventSystems.EventSystem.pointerTargets.Add(Find<MapMenuView>(root).gameObject);
+		Click(islandMapView.GetLevelIconView((LevelNumber)3).levelIconChildView);
+		EngineLoop.Run(0.5f);
+		Assert.Null(canvas.GetComponentInChildren<LevelDetailView>());
+		UnityEngine.EventSystems.EventSystem.pointerTargets.Clear();
+
+		Click(islandMapView.GetLevelIconView((LevelNumber)3).levelIconChildView);
+		EngineLoop.Run(1f);
+		Assert.Equal(3, (int)player.LevelNumber);
+		LevelDetailView detail = canvas.Find("LEVEL_DETAIL").GetComponent<LevelDetailView>();
+		Assert.Equal("Level 3", detail.levelText.text);
+		Assert.True(detail.starGameObjects[1].activeSelf);
+		Assert.False(detail.starGameObjects[2].activeSelf);
+		detail.OnCancel();
+		EngineLoop.Run(1f);
+		Assert.Null(canvas.GetComponentInChildren<LevelDetailView>());
+
+		Click(islandMapView.GetLevelIconView((LevelNumber)14).levelIconChildView);
+		EngineLoop.Run(1f);
+		Assert.Equal(14, (int)player.LevelNumber);
+		detail = canvas.Find("LEVEL_DETAIL_HARD").GetComponent<LevelDetailView>();
+		Assert.Equal("Level 14", detail.levelText.text);
+		FriendScoreView[] bots = detail.GetComponentsInChildren<FriendScoreView>();
+		Assert.Equal(9, bots.Length);
+		Assert.Equal(1035f, bots.Max(bot => bot.GetScore()));
+		Game.NoScriptErrors();
+	}
+}
