@@ -9,8 +9,9 @@ using Xunit;
 public class MapJobTests
 {
 	/// <summary>
-	/// A player who has beaten levels 1..beaten (two stars each) and stands on level, map; the
-	/// program is then started again on that data, as a later run would.
+	/// A player who has beaten levels 1..beaten (two stars each) and stands on level, map, having
+	/// seen its in-level tutorial; the program is then started again on that data, as a later run
+	/// would.
 	/// </summary>
 	private static void LaterRun(int beaten, int level, int map = 1)
 	{
@@ -22,17 +23,22 @@ public class MapJobTests
 			player.SetStars((LevelNumber)n, 2);
 		}
 		player.LevelNumber = (LevelNumber)level;
+		player.SetTutorialViewed((LevelNumber)level);
 		player.MapNumber = (MapNumber)map;
 		PlayerPrefs.Save();
 		Game.Restart(folder);
 	}
 
-	/// <summary>Game.StartMap, with the Spine graphic that the menu's gift box holds.</summary>
+	/// <summary>
+	/// Game.StartMap, with what the map scene holds besides: the Spine graphic of the menu's gift
+	/// box, the tutorial circle off.
+	/// </summary>
 	private static LevelMapRoot StartMap(Action<GameObject> build = null)
 	{
 		return Game.StartMap(canvas =>
 		{
 			canvas.GetComponentInChildren<MapMenuView>(true).sgpwiGiftBox.gameObject.AddComponent<Spine.Unity.SkeletonGraphic>();
+			canvas.transform.parent.GetComponentInChildren<IslandMapView>(true).tutorialShroudCircle.gameObject.SetActive(false);
 			if (build != null)
 			{
 				build(canvas);
@@ -58,6 +64,23 @@ public class MapJobTests
 		}
 		Game.SetField(view, "boosterButtonViews", buttons);
 		Game.Prefab("prefab/level-score-friend", typeof(FriendScoreView));
+	}
+
+	/// <summary>
+	/// Plays level n to a win with the given stars: the match scene is built, the score and stars
+	/// are kept and the win is marked as GameOverCommand and LevelCompletedView do, then the
+	/// popup's next button rolls the level back (ModelInterface.rollbackLevel).
+	/// </summary>
+	private static void WinAndReturn(LevelMapRoot map, int level, int stars)
+	{
+		MatchGameRoot match = Game.StartLevel(map, level);
+		EngineLoop.Run(2f);
+		IPlayer player = Game.Get<IPlayer>(match);
+		Assert.Equal(level, (int)player.LastPlayedLevelNumber);
+		player.SetScore((LevelNumber)level, 1000);
+		player.SetStars((LevelNumber)level, stars);
+		player.SuccessfullyBeatLastLevel = true;
+		Game.Get<ModelInterface>(match).rollbackLevel();
 	}
 
 	/// <summary>What Unity sends a collider's behaviour when it is clicked.</summary>
@@ -195,6 +218,74 @@ public class MapJobTests
 		FriendScoreView[] bots = detail.GetComponentsInChildren<FriendScoreView>();
 		Assert.Equal(9, bots.Length);
 		Assert.Equal(1035f, bots.Max(bot => bot.GetScore()));
+		Game.NoScriptErrors();
+	}
+
+	[Fact]
+	public void WinningLevelOneReturnsToTheMapOnLevelTwoWithItsTutorial()
+	{
+		Game.NewRun();
+		Game.Prefab("prefab/tutorial-shroud-after-level-1", typeof(TutorialShroudMap));
+		Game.Prefab("prefab/tutorial-shroud-before-level-2", typeof(TutorialShroudMap));
+		LevelMapRoot root = StartMap();
+		EngineLoop.Run(2f);
+		IPlayer player = root.player;
+		IslandMapView islandMapView = Find<IslandMapView>(root);
+		TutorialSubject tutorialSubject = Game.Get<TutorialSubject>(root);
+
+		WinAndReturn(root, 1, 3);
+		EngineLoop.Run(2f);
+		Assert.Equal("level-map", SceneManager.GetActiveScene().name);
+		Assert.Null(GameObject.Find("Match Game"));
+		Assert.False(Find<LoadingView>(root).backDropImage.gameObject.activeSelf);
+		Assert.True(islandMapView.GetLevelIconView((LevelNumber)1).levelIconChildView.starFulls[2].activeSelf);
+		Assert.False(islandMapView.GetLevelIconView((LevelNumber)2).levelIconChildView.gLock.activeSelf);
+		EngineLoop.Run(1f);
+		Assert.Equal(2, (int)player.LevelNumber);
+		Assert.Equal(TutorialSubject.State.AFTER_LEVEL_1, tutorialSubject.GetState());
+		Assert.True(player.IsTutorialViewed((LevelNumber)2 - 10000));
+		Assert.True(islandMapView.gInputBlocker.activeSelf);
+
+		// The shrouds show the hunter and then the player marker walks to level 2.
+		EngineLoop.Run(13f);
+		LevelIconView icon = islandMapView.GetLevelIconView((LevelNumber)2);
+		PlayerMarker marker = Find<PlayerMarker>(root);
+		Assert.True(Vector3.Distance(icon.transform.position + marker.offset, marker.transform.position) < 0.1f);
+		Assert.True(islandMapView.tutorialShroudCircle.gameObject.activeSelf);
+		Assert.False(islandMapView.gInputBlocker.activeSelf);
+		Assert.Null(UnityEngine.Object.FindObjectOfType<TutorialShroudMap>());
+
+		// Level 1 won again: back on level 2, its tutorial is not shown twice.
+		WinAndReturn(root, 1, 3);
+		EngineLoop.Run(5f);
+		Assert.Equal(2, (int)player.LevelNumber);
+		Assert.Equal(TutorialSubject.State.NONE, tutorialSubject.GetState());
+		Assert.False(islandMapView.gInputBlocker.activeSelf);
+		Game.NoScriptErrors();
+	}
+
+	[Fact]
+	public void WinningTheLastLevelOfAnIslandMovesToTheNextIsland()
+	{
+		LaterRun(14, 15);
+		LevelMapRoot root = StartMap();
+		EngineLoop.Run(2f);
+		IPlayer player = root.player;
+		IslandMapView islandMapView = Find<IslandMapView>(root);
+
+		WinAndReturn(root, 15, 2);
+		EngineLoop.Run(4f);
+		Assert.Equal(16, (int)player.LevelNumber);
+		Assert.True(player.coinQuest.collects[player.coinQuest.levels.IndexOf((LevelNumber)15)]);
+		EngineLoop.Run(4f);
+		Assert.Equal(2, (int)player.MapNumber);
+		Assert.Equal("Turtle Bay", Find<MapMenuView>(root).txtIslandTitle.text);
+		LevelIconView icon = islandMapView.GetLevelIconView((LevelNumber)16);
+		Assert.False(icon.levelIconChildView.gLock.activeSelf);
+		PlayerMarker marker = Find<PlayerMarker>(root);
+		Assert.True(Vector3.Distance(icon.transform.position + marker.offset, marker.transform.position) < 0.1f);
+		Assert.False(islandMapView.gInputBlocker.activeSelf);
+		Assert.False(CameraBusy());
 		Game.NoScriptErrors();
 	}
 }
