@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -31,14 +32,17 @@ public class MapJobTests
 
 	/// <summary>
 	/// Game.StartMap, with what the map scene holds besides: the Spine graphic of the menu's gift
-	/// box, the tutorial circle off.
+	/// box, the tutorial circle and the birdpedia badge off, no turtle until an island brings it.
 	/// </summary>
 	private static LevelMapRoot StartMap(Action<GameObject> build = null)
 	{
 		return Game.StartMap(canvas =>
 		{
 			canvas.GetComponentInChildren<MapMenuView>(true).sgpwiGiftBox.gameObject.AddComponent<Spine.Unity.SkeletonGraphic>();
-			canvas.transform.parent.GetComponentInChildren<IslandMapView>(true).tutorialShroudCircle.gameObject.SetActive(false);
+			IslandMapView islandMapView = canvas.transform.parent.GetComponentInChildren<IslandMapView>(true);
+			islandMapView.tutorialShroudCircle.gameObject.SetActive(false);
+			UnityEngine.Object.DestroyImmediate(islandMapView.mapTurtle.gameObject);
+			canvas.GetComponentInChildren<MapMenuView>(true).gBirdpediaBadge.SetActive(false);
 			if (build != null)
 			{
 				build(canvas);
@@ -286,6 +290,117 @@ public class MapJobTests
 		Assert.True(Vector3.Distance(icon.transform.position + marker.offset, marker.transform.position) < 0.1f);
 		Assert.False(islandMapView.gInputBlocker.activeSelf);
 		Assert.False(CameraBusy());
+		Game.NoScriptErrors();
+	}
+
+	[Fact]
+	public void WinningLevelSeventeenThanksTheTurtleWhoGivesThreeSuperColours()
+	{
+		LaterRun(16, 17, 2);
+		Game.Prefab("prefab/popups/TURTLE_GIFT_CONGRATS", typeof(TurtleGiftCongratsView));
+		LevelDetailPrefab("LEVEL_DETAIL");
+		LevelMapRoot root = StartMap();
+		EngineLoop.Run(2f);
+		IPlayer player = root.player;
+		Transform canvas = root.transform.Find("Canvas");
+		MapTurtle turtle = UnityEngine.Object.FindObjectOfType<MapTurtle>();
+		Assert.NotNull(turtle);
+
+		WinAndReturn(root, 17, 3);
+		EngineLoop.Run(4.5f);
+		Assert.Equal(18, (int)player.LevelNumber);
+		Assert.Equal(TutorialSubject.State.AFTER_LEVEL_17, Game.Get<TutorialSubject>(root).GetState());
+		Assert.Equal("Thanks!", turtle.txtDialog.text);
+		EngineLoop.Run(2f);
+		Assert.True(turtle == null);
+		TurtleGiftCongratsView gift = canvas.Find("TURTLE_GIFT_CONGRATS").GetComponent<TurtleGiftCongratsView>();
+		int superColors;
+		player.HasBoosterAsset(BoosterType.SUPER_COLOR, out superColors);
+		Assert.Equal(3, superColors);
+
+		// Closing the gift walks the player marker to level 18, whose detail opens.
+		gift.OnCancel();
+		EngineLoop.Run(3f);
+		Assert.Null(canvas.Find("TURTLE_GIFT_CONGRATS"));
+		Assert.Equal("Level 18", canvas.Find("LEVEL_DETAIL").GetComponent<LevelDetailView>().levelText.text);
+		Game.NoScriptErrors();
+	}
+
+	[Fact]
+	public void ARescuedBirdGivesItsRewardAndLightsTheBirdpediaBadge()
+	{
+		LaterRun(30, 31, 2);
+		GameObject prefab = Game.Prefab("prefab/popups/BIRD_REWARD_CONGRATS", typeof(BirdRewardCongratsView));
+		prefab.GetComponent<BirdRewardCongratsView>().listRewardItem = new List<BirdRewardCongratsView.RewardItem> { new BirdRewardCongratsView.RewardItem { strTag = "gem", rewardItemView = Game.Add<RewardItemView>(prefab) } };
+		LevelMapRoot root = StartMap(canvas => Game.Add<MapBirdView>(Resources.Load<GameObject>("prefab/level-map/map-2")).birdIndex = 1);
+		EngineLoop.Run(2f);
+		IPlayer player = root.player;
+		MapMenuView menu = Find<MapMenuView>(root);
+
+		// Before its level is beaten the bird only asks for it.
+		MapBirdView bird = UnityEngine.Object.FindObjectOfType<MapBirdView>();
+		Click(bird);
+		EngineLoop.Run(0.5f);
+		Assert.Equal("Beat level 31 to rescue me!", bird.txtDialog.text);
+		Assert.Equal(0, player.Gem);
+		Assert.False(player.DidReceiveBirdReward(1));
+
+		// Level 31 won: back on its island the bird asks to be rescued.
+		player.SetScore((LevelNumber)31, 1000);
+		menu.OnNextMapClicked();
+		EngineLoop.Run(3f);
+		menu.OnPrevMapClicked();
+		EngineLoop.Run(3f);
+		bird = UnityEngine.Object.FindObjectOfType<MapBirdView>();
+		Assert.Equal("Help me!\nHey!", bird.txtDialog.text);
+		Click(bird);
+		EngineLoop.Run(4f);
+		Assert.Equal(50, player.Gem);
+		Assert.True(player.DidReceiveBirdReward(1));
+		Assert.False(bird.gameObject.activeSelf);
+		BirdRewardCongratsView congrats = root.transform.Find("Canvas/BIRD_REWARD_CONGRATS").GetComponent<BirdRewardCongratsView>();
+		Assert.Equal("x 50", congrats.listRewardItem[0].rewardItemView.txtAmount.text);
+		Assert.True(menu.gBirdpediaBadge.activeSelf);
+		Game.NoScriptErrors();
+	}
+
+	[Fact]
+	public void TheBirdpediaShowsRescuedBirdsAndTheirDetailsAndHintsWhereTheOthersAre()
+	{
+		LaterRun(31, 32, 3);
+		BirdpediaView book = Game.Prefab("prefab/popups/BIRDPEDIA", typeof(BirdpediaView)).GetComponent<BirdpediaView>();
+		book.birdIconViews = Enumerable.Range(0, 9).Select(i => Game.Add<BirdIconView>(book.gPages[i / 3])).ToArray();
+		Array.ForEach(book.birdIconViews, icon => icon.gBubble.SetActive(false));
+		BirdpediaDetailView detailPrefab = Game.Prefab("prefab/popups/BIRDPEDIA_DETAIL", typeof(BirdpediaDetailView)).GetComponent<BirdpediaDetailView>();
+		detailPrefab.gBirds = Enumerable.Range(0, 9).Select(i => Game.Go(detailPrefab.gameObject, "bird-" + i)).ToArray();
+		Array.ForEach(detailPrefab.gBirds, bird => bird.SetActive(false));
+		LevelMapRoot root = StartMap();
+		EngineLoop.Run(2f);
+		root.player.SetBirdRewardReceived(1);
+		Game.Get<IslandMapSubject>(root).SetState(IslandMapSubject.State.ACTIVATE_BIRDPEDIA_BADGE);
+		MapMenuView menu = Find<MapMenuView>(root);
+		Transform canvas = root.transform.Find("Canvas");
+
+		menu.OnBirdpediaClicked();
+		EngineLoop.Run(1f);
+		Assert.False(menu.gBirdpediaBadge.activeSelf);
+		BirdIconView[] icons = canvas.Find("BIRDPEDIA").GetComponent<BirdpediaView>().birdIconViews;
+		Assert.Equal(Color.white, icons[0].imgBird.color);
+		Assert.Equal(Color.black, icons[1].imgBird.color);
+
+		icons[1].OnBirdSelected();
+		EngineLoop.Run(0.5f);
+		Assert.True(icons[1].gBubble.activeSelf);
+		Assert.Equal("Find me on Coral Reef.", icons[1].txtBubble.text);
+		Assert.Null(canvas.Find("BIRDPEDIA_DETAIL"));
+
+		icons[0].OnBirdSelected();
+		EngineLoop.Run(1f);
+		BirdpediaDetailView detail = canvas.Find("BIRDPEDIA_DETAIL").GetComponent<BirdpediaDetailView>();
+		Assert.Equal("Brown Pelican", detail.txtName.text);
+		Assert.StartsWith("Dives head first", detail.txtDescription.text);
+		Assert.True(detail.gBirds[0].activeSelf);
+		Assert.False(detail.gBirds[1].activeSelf);
 		Game.NoScriptErrors();
 	}
 }
