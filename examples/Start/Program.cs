@@ -1,6 +1,7 @@
 // The program's start: what Unity does when it loads the first scene, level-map. Its root GameObject
 // "Context View" carries LevelMapRoot and a child "Canvas"; the frame loop then runs for the seconds
 // given on the command line. The stats server and the game backend are stand-ins on this machine.
+// It exits 1 when a script threw inside the loop.
 using System;
 using System.Globalization;
 using System.Net;
@@ -28,8 +29,8 @@ public static class Program
 			PlayerPrefs.Save();
 			Console.WriteLine("Ran " + Time.frameCount + " frames (" + Time.time.ToString("0.0", CultureInfo.InvariantCulture) + " s); "
 				+ EngineLoop.Exceptions.Count + " script exceptions; active scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+			return EngineLoop.Exceptions.Count == 0 ? 0 : 1;
 		}
-		return 0;
 	}
 
 	private static int FreePort()
