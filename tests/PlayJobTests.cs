@@ -14,14 +14,7 @@ public class PlayJobTests
 	private static LevelMapRoot Map(int beaten)
 	{
 		Game.NewRun();
-		// The map menu's gift box plays its Spine animation now and then: its object holds the skeleton.
-		LevelMapRoot map = Game.StartMap(canvas =>
-		{
-			foreach (SpineGraphicPlayerWithInterval giftBox in canvas.GetComponentsInChildren<SpineGraphicPlayerWithInterval>(true))
-			{
-				giftBox.gameObject.AddComponent<Spine.Unity.SkeletonGraphic>();
-			}
-		});
+		LevelMapRoot map = Game.StartMap();
 		IPlayer player = Game.Get<IPlayer>(map);
 		for (int level = 1; level <= beaten; level++)
 		{
@@ -32,17 +25,10 @@ public class PlayJobTests
 		return map;
 	}
 
-	/// <summary>Level n played from the map; the bonus-star prefab of the scene flies as a BonusStar.</summary>
+	/// <summary>Level n played from the map.</summary>
 	private static MatchGameRoot Level(LevelMapRoot map, int n, Action<GameObject> build = null)
 	{
-		MatchGameRoot match = Game.StartLevel(map, n, canvas =>
-		{
-			canvas.GetComponentInChildren<BonusStars>(true).pooledObject.AddComponent<BonusStar>();
-			if (build != null)
-			{
-				build(canvas);
-			}
-		});
+		MatchGameRoot match = Game.StartLevel(map, n, build);
 		EngineLoop.Run(3f);
 		return match;
 	}
