@@ -183,7 +183,7 @@ public class MapJobTests
 		EngineLoop.Run(3f);
 		Assert.Equal(3, (int)player.MapNumber);
 		Assert.Equal("Coral Reef", menu.txtIslandTitle.text);
-		Assert.NotNull(islandMapView.GetLevelIconView((LevelNumber)32));
+		Assert.NotNull(islandMapView.GetLevelIconView((LevelNumber)41));
 		// The island already shown is not loaded again.
 		islands.First(view => view.GetMapNumber() == (MapNumber)3).GoToIsland();
 		EngineLoop.Run(1f);
@@ -358,13 +358,10 @@ public class MapJobTests
 		Assert.Equal(0, player.Gem);
 		Assert.False(player.DidReceiveBirdReward(1));
 
-		// Level 31 won: back on its island the bird asks to be rescued.
-		player.SetScore((LevelNumber)31, 1000);
-		menu.OnNextMapClicked();
-		EngineLoop.Run(3f);
-		menu.OnPrevMapClicked();
-		EngineLoop.Run(3f);
-		bird = UnityEngine.Object.FindObjectOfType<MapBirdView>();
+		// Level 31 won: back on its island, where level 32 is next, the bird asks to be rescued.
+		WinAndReturn(root, 31, 3);
+		EngineLoop.Run(8f);
+		Assert.Equal(32, (int)player.LevelNumber);
 		Assert.Equal("Help me!\nHey!", bird.txtDialog.text);
 		Click(bird);
 		EngineLoop.Run(4f);

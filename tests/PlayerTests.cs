@@ -165,11 +165,12 @@ public class PlayerTests
 			Assert.Equal(i + 1, islands[i].Data.island);
 			Assert.Equal(i == 0 ? 1 : islands[i - 1].EndingLevel + 1, islands[i].StartingLevel);
 		}
-		// Bird n is found on island n + 1 and rescued at that island's last level.
+		// Bird n is found on island n + 1 and rescued at a level inside it, so the next level is
+		// played on the same island, where the bird is then freed.
 		Assert.Equal(ViewConstant.BIRD_RESCUE_LEVELS.Length, player.GetBirds().Count);
 		for (int n = 1; n <= player.GetBirds().Count; n++)
 		{
-			Assert.Equal(ViewConstant.BIRD_RESCUE_LEVELS[n - 1], islands[n].EndingLevel);
+			Assert.InRange(ViewConstant.BIRD_RESCUE_LEVELS[n - 1], islands[n].StartingLevel, islands[n].EndingLevel - 1);
 		}
 		Assert.Equal(1, player.GetCurrentProgressBird().Data.index);
 		player.SetBirdRewardReceived(1);
