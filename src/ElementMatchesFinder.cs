@@ -92,6 +92,8 @@ public sealed class ElementMatchesFinder : ElementVisitorInterface
 			ElementMatches matches = Find(element);
 			if (matches != null && matches.Success)
 			{
+				// A crossing run may reach into an earlier group; those elements stay there.
+				matches.RemoveAll(e => matchedElements.Contains(e));
 				// The group is copied here because the buffer is overwritten by the next scan.
 				elementMatchesList.Add(matches.Copy());
 				matchedElements.AddRange(matches);
