@@ -33,12 +33,7 @@ public class BoosterJobTests
 		player.LevelNumber = (LevelNumber)level;
 		PlayerPrefs.Save();
 		Game.Restart(folder);
-		LevelMapRoot map = Game.StartMap(canvas =>
-		{
-			// The map menu's gift box plays its skeleton now and then.
-			MapMenuView menu = canvas.GetComponentInChildren<MapMenuView>(true);
-			menu.sgpwiGiftBox.gameObject.AddComponent<Spine.Unity.SkeletonGraphic>();
-		});
+		LevelMapRoot map = Game.StartMap();
 		EngineLoop.Run(1f);
 		return map;
 	}

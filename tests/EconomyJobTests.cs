@@ -34,23 +34,6 @@ public class EconomyJobTests
 			{
 				build(canvas);
 			}
-			// An island's level icons get their child view from the level-icon prefab, which makes the
-			// coin-quest coin (a mesh) when the icon gets one.
-			for (int island = 1; island <= 10; island++)
-			{
-				foreach (LevelIconView level in Resources.Load<GameObject>("prefab/level-map/map-" + island).GetComponentsInChildren<LevelIconView>(true))
-				{
-					level.levelIconChildView = null;
-				}
-			}
-			LevelIconChildView icon = Resources.Load<LevelIconChildView>("prefab/level-map/level-icon");
-			icon.gCandyCane = null;
-			icon.prefabCandyCane.AddComponent<MeshRenderer>();
-			// A scene's animated Spine graphics carry the skeleton that their interval player plays.
-			foreach (SpineGraphicPlayerWithInterval player in canvas.GetComponentsInChildren<SpineGraphicPlayerWithInterval>(true).Where(p => !p.GetComponent<SkeletonGraphic>()))
-			{
-				player.gameObject.AddComponent<SkeletonGraphic>();
-			}
 		});
 		EngineLoop.Run(2f);
 		return map;

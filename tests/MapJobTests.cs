@@ -32,26 +32,12 @@ public class MapJobTests
 
 	/// <summary>
 	/// Game.StartMap, with the map scene's tutorial circle and birdpedia badge off and no turtle
-	/// until an island brings it. The islands' level icons have no child view and the level-icon
-	/// prefab no quest coin until CreateLevelIcons makes them; its sprites have renderers and its
-	/// coin prefab a mesh.
+	/// until an island brings it.
 	/// </summary>
 	private static LevelMapRoot StartMap(Action<GameObject> build = null)
 	{
 		return Game.StartMap(canvas =>
 		{
-			for (int map = 1; map <= 10; map++)
-			{
-				foreach (LevelIconView icon in Resources.Load<GameObject>("prefab/level-map/map-" + map).GetComponentsInChildren<LevelIconView>(true))
-				{
-					UnityEngine.Object.DestroyImmediate(icon.levelIconChildView.gameObject);
-				}
-			}
-			LevelIconChildView iconChild = Resources.Load<LevelIconChildView>("prefab/level-map/level-icon");
-			iconChild.gBase.AddComponent<SpriteRenderer>();
-			iconChild.gEmpties.AddComponent<SpriteRenderer>();
-			iconChild.prefabCandyCane.AddComponent<MeshRenderer>();
-			UnityEngine.Object.DestroyImmediate(iconChild.gCandyCane);
 			IslandMapView islandMapView = canvas.transform.parent.GetComponentInChildren<IslandMapView>(true);
 			islandMapView.tutorialShroudCircle.gameObject.SetActive(false);
 			UnityEngine.Object.DestroyImmediate(islandMapView.mapTurtle.gameObject);

@@ -162,6 +162,8 @@ public class PlayJobTests
 		player.SetStars((LevelNumber)9, 2);
 		GameObject completed = Game.Prefab("prefab/popups/LEVEL_COMPLETED", typeof(LevelCompletedView));
 		completed.GetComponent<LevelCompletedView>().friendScoreSectionView = Game.Add<FriendScoreSectionView>(completed);
+		GameObject detail = Game.Prefab("prefab/popups/LEVEL_DETAIL", typeof(LevelDetailView));
+		detail.GetComponent<LevelDetailView>().friendScoreSectionView = Game.Add<FriendScoreSectionView>(detail);
 		MatchGameRoot match = Level(map, 9);
 		Grid grid = Game.Get<Grid>(match);
 		IPlayerAsset score = Game.Get<ScoreMeter>(match).playerScore;
@@ -184,6 +186,8 @@ public class PlayJobTests
 		Assert.Equal("level-map", SceneManager.GetActiveScene().name);
 		Assert.Equal(10, (int)player.LevelNumber);
 		Assert.False(player.IsLevelLocked((LevelNumber)10));
+		EngineLoop.Run(5f);
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType<LevelDetailView>());
 		Game.NoScriptErrors();
 	}
 
