@@ -1,0 +1,306 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Assets.SimpleAndroidNotifications;
+using Facebook.Unity;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// Jobs of group D: sound and notification settings, Facebook login and social requests, the
+/// settings panel, rate us, the background posts and the developer tools.
+/// </summary>
+public class SocialJobTests
+{
+	// What the level-map scene holds beside the harness's views: the settings side panel with the
+	// prefabs it instantiates, and the skeleton of the menu's gift box that its animation player plays.
+	private static SettingsView MapScene(GameObject canvas)
+	{
+		canvas.transform.Find("MapMenuView").GetComponent<MapMenuView>().sgpwiGiftBox.gameObject.AddComponent<Spine.Unity.SkeletonGraphic>();
+		SettingsView settings = Game.Add<SettingsView>(canvas);
+		settings.mapCamera = canvas.transform.parent.Find("Main Camera").GetComponent<MapCamera>();
+		settings.gNavigation.AddComponent<ScrollRect>();
+
+		GameObject marker = new GameObject("player-side-marker");
+		marker.SetActive(false);
+		PlayerSideMarker sideMarker = marker.AddComponent<PlayerSideMarker>();
+		sideMarker.image = Game.Add<Image>(marker, "Image");
+		Game.Fill(sideMarker);
+		settings.prefabPlayerMarker = marker;
+
+		GameObject island = new GameObject("navigation-island");
+		island.SetActive(false);
+		NavigationIslandView islandView = island.AddComponent<NavigationIslandView>();
+		islandView.sprIslands = new Sprite[10];
+		Game.Fill(islandView);
+		settings.prefabNavigationIslandView = island;
+
+		settings.prefabMessage = Game.Prefab("test/facebook-app-request", typeof(FacebookFriendAppRequestView));
+		return settings;
+	}
+
+	// The two servers' host names pointed at their stand-ins on this machine.
+	private static void Hosts(StatsServerStandIn stats, BackendServerStandIn backend)
+	{
+		Environment.SetEnvironmentVariable("MATCHGAME_HOSTS", "stats.example:60000=127.0.0.1:" + stats.Port
+			+ ";stats-server.example:13889=127.0.0.1:" + backend.Port);
+	}
+
+	// A form posted to the backend as the game on another device posts it (pairs of name and value).
+	private static void Post(BackendServerStandIn backend, string handle, params object[] fields)
+	{
+		var form = new Dictionary<string, string>();
+		for (int i = 0; i < fields.Length; i += 2)
+		{
+			form[(string)fields[i]] = fields[i + 1].ToString();
+		}
+		using (var client = new System.Net.Http.HttpClient())
+		{
+			client.PostAsync("http://127.0.0.1:" + backend.Port + "/" + handle + "/", new System.Net.Http.FormUrlEncodedContent(form)).Result.EnsureSuccessStatusCode();
+		}
+	}
+
+	// The backend's answer to a load handle, read as the game reads it.
+	private static string Load(BackendServerStandIn backend, string handle, string query)
+	{
+		using (var client = new System.Net.Http.HttpClient())
+		{
+			return client.GetStringAsync("http://127.0.0.1:" + backend.Port + "/" + handle + "/?" + query).Result;
+		}
+	}
+
+	// What the map scene and its prefabs hold for friends: the island's friend marker, and the level
+	// detail popup with its friends' score section and score card.
+	private static void AddFriendPrefabs(GameObject canvas)
+	{
+		GameObject friendMarker = Game.Prefab("test/player-friend-marker", typeof(PlayerFriendMarker));
+		canvas.transform.parent.Find("IslandMapView").GetComponent<IslandMapView>().prefabPlayerFriendMarker = friendMarker;
+
+		GameObject detail = Game.Prefab("prefab/popups/LEVEL_DETAIL", typeof(LevelDetailView));
+		LevelDetailView detailView = detail.GetComponent<LevelDetailView>();
+		Game.SetField(detailView, "boosterButtonViews", new BoosterButtonView[0]);
+		detailView.friendScoreSectionView = Game.Add<FriendScoreSectionView>(detail);
+		Game.Prefab("prefab/level-score-friend", typeof(FriendScoreView));
+	}
+
+	private static List<FriendScoreView> FriendScores(GameObject canvas)
+	{
+		return canvas.GetComponentsInChildren<FriendScoreView>().ToList();
+	}
+
+	[Fact]
+	public void SoundAndMusicTogglesMuteBothChannelsIntoANewRun()
+	{
+		string folder = Game.NewRun();
+		SettingsView settings = null;
+		Game.StartMap(canvas => settings = MapScene(canvas));
+		EngineLoop.Run(1f);
+		settings.OnSettingsClicked();
+		EngineLoop.Run(1f);
+		Assert.False(settings.toggleSFX.isOn);
+		settings.toggleSFX.isOn = true;
+		settings.OnSFXButtonToggled();
+		settings.toggleBGM.isOn = true;
+		settings.OnBGMButtonToggled();
+		Assert.Equal("Off", settings.txtSFX.text);
+		Assert.Equal("Off", settings.txtBGM.text);
+		Game.NoScriptErrors();
+
+		PlayerPrefs.Save();
+		Game.Restart(folder);
+		AudioSource music = null;
+		LevelMapRoot map = Game.StartMap(canvas =>
+		{
+			settings = MapScene(canvas);
+			music = Game.Add<AudioSource>(canvas, "map music");
+			music.gameObject.AddComponent<AudioBGM>();
+		});
+		EngineLoop.Run(1f);
+		Assert.True(music.mute);
+		settings.OnSettingsClicked();
+		Assert.True(settings.toggleSFX.isOn);
+		Assert.True(settings.toggleBGM.isOn);
+
+		GameMenuView menu = null;
+		Game.StartLevel(map, 1, canvas => menu = Game.Add<GameMenuView>(canvas));
+		EngineLoop.Run(1f);
+		Assert.True(menu.toggleSFX.isOn);
+		Assert.True(menu.toggleBGM.isOn);
+		menu.toggleSFX.isOn = false;
+		menu.OnSFXButtonToggled();
+		menu.toggleBGM.isOn = false;
+		menu.OnBGMButtonToggled();
+		Assert.False(music.mute);
+		Assert.False(AudioSFX.muted);
+		Game.NoScriptErrors();
+	}
+
+	[Fact]
+	public void NotificationsSwitchedOnAreScheduledOnPauseAndCancelledOnResume()
+	{
+		Game.NewRun();
+		SettingsView settings = null;
+		MapMenuView menu = null;
+		LevelMapRoot map = Game.StartMap(canvas =>
+		{
+			settings = MapScene(canvas);
+			menu = canvas.transform.Find("MapMenuView").GetComponent<MapMenuView>();
+			menu.gLocalNotificationView.AddComponent<LocalNotificationView>();
+		});
+		EngineLoop.Run(1f);
+		IPlayer player = Game.Get<IPlayer>(map);
+		player.Life = 3;
+		player.LastDailyBonusTime = DateTime.Now.AddHours(-6);
+		Assert.False(menu.gLocalNotificationView.activeSelf);
+		EngineLoop.SetApplicationPaused(true);
+		Assert.Empty(NotificationManager.Scheduled);
+		EngineLoop.SetApplicationPaused(false);
+
+		settings.OnSettingsClicked();
+		settings.toggleNoti.isOn = true;
+		settings.OnNotificationsToggled();
+		Assert.True(SettingsView.GetNotiSwitch());
+		Assert.True(menu.gLocalNotificationView.activeSelf);
+		EngineLoop.Run(0.1f);
+		EngineLoop.SetApplicationPaused(true);
+		Assert.Equal(2, NotificationManager.Scheduled.Count);
+		NotificationManager.Notification lives = NotificationManager.Scheduled.Single(n => n.message.Contains("lives are full"));
+		Assert.InRange(lives.delay.TotalSeconds, 3590, 3600);
+		NotificationManager.Notification bonus = NotificationManager.Scheduled.Single(n => n.message.Contains("Daily bonus"));
+		Assert.InRange(bonus.delay.TotalSeconds, 43190, 43200);
+		EngineLoop.SetApplicationPaused(false);
+		Assert.Empty(NotificationManager.Scheduled);
+
+		// Full lives and a bonus ready to spin need no reminder.
+		player.Life = 5;
+		player.LastDailyBonusTime = DateTime.Now.AddHours(-20);
+		EngineLoop.SetApplicationPaused(true);
+		Assert.Empty(NotificationManager.Scheduled);
+		EngineLoop.SetApplicationPaused(false);
+
+		settings.toggleNoti.isOn = false;
+		settings.OnNotificationsToggled();
+		player.Life = 2;
+		EngineLoop.SetApplicationPaused(true);
+		Assert.Empty(NotificationManager.Scheduled);
+		Assert.False(SettingsView.GetNotiSwitch());
+		Game.NoScriptErrors();
+	}
+
+	[Fact]
+	public void FacebookLoginShowsFriendsAndRestoresProgressAndLogoutRemovesThem()
+	{
+		Game.NewRun();
+		using (StatsServerStandIn stats = new StatsServerStandIn(Game.FreePort()))
+		using (BackendServerStandIn backend = new BackendServerStandIn(Game.FreePort()))
+		{
+			Hosts(stats, backend);
+			// What the game saved for this account on another device, and a friend's score on level 26.
+			string me = Utils.Md5Sum("100");
+			for (int level = 1; level <= 25; level++)
+			{
+				Post(backend, "SaveLevelScore", "FBID", me, "LEVEL", level, "SCORE", 1000 + level, "STARS", 2);
+			}
+			string uid = Guid.NewGuid().ToString();
+			Post(backend, "SaveSelfData", "FBID", me, "UID", uid, "GEMS", 77, "COINS", 5, "PRE_EXTRA_MOVE", 1, "PRE_STRIPE_BOMB", 0,
+				"PRE_SUPER_COLOR", 0, "BOOSTER_FOX", 2, "BOOSTER_BIRD", 0, "BOOSTER_OCTOPUS", 0, "BOOSTER_SUPER_COLOR", 0,
+				"HIGHEST_LEVEL", 25, "UNLOCKED_BIRDS", 0, "SAVED_TIME", DateTime.UtcNow.AddMinutes(-1).ToString("yyyy-MM-dd HH:mm:ss"));
+			Post(backend, "SaveLevelScore", "FBID", Utils.Md5Sum("200"), "LEVEL", 26, "SCORE", 4321, "STARS", 3);
+			FB.SetAccountForTest("100", "Ann", new[] { ("200", "Bob") });
+
+			SettingsView settings = null;
+			GameObject mapCanvas = null;
+			LevelMapRoot map = Game.StartMap(canvas =>
+			{
+				mapCanvas = canvas;
+				settings = MapScene(canvas);
+				AddFriendPrefabs(canvas);
+			});
+			IPlayer player = Game.Get<IPlayer>(map);
+			player.SetScore(LevelNumber.LEVEL_1, 500);
+			EngineLoop.Run(1f);
+
+			settings.OnFacebookButtonClicked();
+			EngineLoop.Run(2f);
+			FacebookManager facebook = Game.Get<FacebookManager>(map);
+			Assert.Equal("100", FacebookManager.fbid);
+			Assert.Equal("Ann", FacebookManager.fbname);
+			Assert.NotNull(facebook.profilePicture);
+			IslandMapView islandMap = mapCanvas.transform.parent.Find("IslandMapView").GetComponent<IslandMapView>();
+			PlayerMarker playerMarker = map.GetComponentInChildren<PlayerMarker>();
+			Assert.Same(facebook.profilePicture, playerMarker.srProfilePicture.sprite);
+			Assert.Equal("Log out", settings.txtFBButton.text);
+			Assert.Equal(25, player.GetScoreList().Count);
+			Assert.Equal(1025, player.GetScore((LevelNumber)25));
+			Assert.Equal(77, player.Gem);
+			Assert.Equal(uid, Game.Get<StatsManager>(map).getUserId());
+
+			// Bob's highest level is 26, so his marker stands on level 27 of the second island.
+			mapCanvas.transform.Find("MapMenuView").GetComponent<MapMenuView>().OnNextMapClicked();
+			EngineLoop.Run(6f);
+			PlayerFriendMarker bob = Assert.Single(map.GetComponentsInChildren<PlayerFriendMarker>());
+			Assert.Equal(Utils.Md5Sum("200"), bob.GetFacebookID());
+			Assert.Equal(facebook.GetFacebookFriendByID("200").GetProfilePicture(), bob.srProfilePicture.sprite);
+
+			map.GetComponentsInChildren<LevelIconView>().Single(icon => icon.levelNumber == 26).OnClick();
+			EngineLoop.Run(1f);
+			Assert.Contains(FriendScores(mapCanvas), card => card.txtName.text == "Bob" && card.GetScore() == 4321);
+
+			settings.OnFacebookButtonClicked();
+			EngineLoop.Run(1f);
+			Assert.False(FB.IsLoggedIn);
+			Assert.Equal(string.Empty, FacebookManager.fbid);
+			Assert.Empty(map.GetComponentsInChildren<PlayerFriendMarker>());
+			Assert.NotSame(facebook.profilePicture, playerMarker.srProfilePicture.sprite);
+			Assert.Equal("Connect", settings.txtFBButton.text);
+			Game.NoScriptErrors();
+		}
+	}
+
+	[Fact]
+	public void FacebookLoginWithoutAnAccountIsRefusedAndChangesNothing()
+	{
+		Game.NewRun();
+		SettingsView settings = null;
+		MapMenuView menu = null;
+		LevelMapRoot map = Game.StartMap(canvas =>
+		{
+			settings = MapScene(canvas);
+			menu = canvas.transform.Find("MapMenuView").GetComponent<MapMenuView>();
+			Game.Prefab("prefab/popups/LIFE_SHOP", typeof(LifeShopView));
+		});
+		IPlayer player = Game.Get<IPlayer>(map);
+		player.SetScore(LevelNumber.LEVEL_1, 500);
+		EngineLoop.Run(1f);
+		int gems = player.Gem;
+
+		settings.OnFacebookButtonClicked();
+		Assert.True(menu.gDataLoadingShroud.activeSelf);
+		EngineLoop.Run(1f);
+		Assert.False(menu.gDataLoadingShroud.activeSelf);
+		Assert.True(settings.gFBButton.activeSelf);
+		Assert.Equal("Connect", settings.txtFBButton.text);
+
+		player.Life = 3;
+		menu.OnLifeShopClicked();
+		EngineLoop.Run(1f);
+		LifeShopView shop = map.GetComponentInChildren<LifeShopView>();
+		Assert.True(shop.gButtonConnect.activeSelf);
+		shop.OnConnect();
+		Assert.False(shop.gButtonConnect.activeSelf);
+		EngineLoop.Run(1f);
+		Assert.True(shop.gButtonConnect.activeSelf);
+		Assert.False(shop.gButtonAsk.activeSelf);
+
+		Assert.False(FB.IsLoggedIn);
+		Assert.False(Game.Get<FacebookManager>(map).IsLoggedIn());
+		Assert.Null(Game.Get<FacebookManager>(map).profilePicture);
+		Assert.Single(player.GetScoreList());
+		Assert.Equal(gems, player.Gem);
+		Game.NoScriptErrors();
+	}
+}
