@@ -285,7 +285,7 @@ public class SettingsView : PopupView, ObserverInterface
         // for ClearAppRequests to compare.
         for (int i = 0; i < appRequestViewList.Count; i++)
         {
-            appRequestIds.Add(appRequestViewList[i].GetFacebookID());
+            appRequestIds.Add(appRequestViewList[i].GetRequestID());
         }
         ClearAppRequests(appRequestIds);
     }

@@ -303,4 +303,65 @@ public class SocialJobTests
 		Assert.Equal(gems, player.Gem);
 		Game.NoScriptErrors();
 	}
+
+	[Fact]
+	public void FacebookRequestsAskAndInviteAndTheInboxAnswersAndTakesLives()
+	{
+		Game.NewRun();
+		FB.SetAccountForTest("100", "Ann", new[] { ("200", "Bob"), ("300", "Cy") },
+			new[] { ("r1", "200", "askforlife"), ("r2", "300", "sendlife"), ("r3", "200", "sendlife") });
+		SettingsView settings = null;
+		MapMenuView menu = null;
+		LevelMapRoot map = Game.StartMap(canvas =>
+		{
+			settings = MapScene(canvas);
+			menu = canvas.transform.Find("MapMenuView").GetComponent<MapMenuView>();
+			Game.Prefab("prefab/popups/LIFE_SHOP", typeof(LifeShopView));
+		});
+		IPlayer player = Game.Get<IPlayer>(map);
+		player.SetScore(LevelNumber.LEVEL_1, 500);
+		player.Life = 3;
+		EngineLoop.Run(1f);
+		settings.OnFacebookButtonClicked();
+		EngineLoop.Run(1f);
+
+		menu.OnLifeShopClicked();
+		EngineLoop.Run(1f);
+		LifeShopView shop = map.GetComponentInChildren<LifeShopView>();
+		Assert.True(shop.gButtonAsk.activeSelf);
+		shop.OnAskForLife();
+		settings.FacebookInvite();
+		Assert.Equal("askforlife", FB.SentAppRequests[0]["data"]);
+		Assert.Equal(new object[] { "app_users" }, FB.SentAppRequests[0]["filters"]);
+		Assert.Equal(new object[] { "app_non_users" }, FB.SentAppRequests[1]["filters"]);
+
+		// The map reads the inbox each time it takes over (NextActionCommand).
+		Game.Get<NextActionCommand>(map).Execute();
+		EngineLoop.Run(1f);
+		List<FacebookFriendAppRequestView> inbox = settings.gMessageContent.GetComponentsInChildren<FacebookFriendAppRequestView>().ToList();
+		Assert.Equal(new[] { "r1", "r2", "r3" }, inbox.Select(view => view.GetRequestID()));
+		Assert.Equal("Bob needs help!\nSend a free life!", inbox[0].textDescription.text);
+		Assert.Equal("Cy sent you a life!", inbox[1].textDescription.text);
+		Assert.True(settings.gMessageBadge.activeSelf);
+
+		settings.OnMessageClicked();
+		inbox[2].OnSelect();
+		settings.FacebookAcceptAndSend();
+		EngineLoop.Run(1f);
+		Assert.Equal(4, player.Life);
+		IDictionary<string, object> sent = FB.SentAppRequests.Last();
+		Assert.Equal("sendlife", sent["data"]);
+		Assert.Equal(new object[] { "200" }, sent["to"]);
+		Assert.Equal(new[] { "r3" }, settings.gMessageContent.GetComponentsInChildren<FacebookFriendAppRequestView>().Select(view => view.GetRequestID()));
+		Game.Get<NextActionCommand>(map).Execute();
+		EngineLoop.Run(1f);
+		Assert.Single(settings.gMessageContent.GetComponentsInChildren<FacebookFriendAppRequestView>());
+
+		// Logging out empties the inbox.
+		settings.OnFacebookButtonClicked();
+		EngineLoop.Run(1f);
+		Assert.Empty(settings.gMessageContent.GetComponentsInChildren<FacebookFriendAppRequestView>());
+		Assert.False(settings.gMessageBadge.activeSelf);
+		Game.NoScriptErrors();
+	}
 }

@@ -22,10 +22,17 @@ namespace Facebook.Unity
 		private static Account account;
 		private static bool loggedIn;
 		private static int lastRequestId;
+		private static readonly List<IDictionary<string, object>> sentAppRequests = new List<IDictionary<string, object>>();
 
 		static FB()
 		{
-			EngineLoop.Resetting += () => { account = null; loggedIn = false; lastRequestId = 0; };
+			EngineLoop.Resetting += () => { account = null; loggedIn = false; lastRequestId = 0; sentAppRequests.Clear(); };
+		}
+
+		// Stand-in only, for a test's own reading: the app requests sent from this device, as their results describe them.
+		public static IReadOnlyList<IDictionary<string, object>> SentAppRequests
+		{
+			get { return sentAppRequests; }
 		}
 
 		// Stand-in only, for a test's own call: the Facebook account on this device, which accepts the next login prompts.
@@ -82,6 +89,7 @@ namespace Facebook.Unity
 					{ "data", data },
 					{ "title", title }
 				});
+				sentAppRequests.Add(result.ResultDictionary);
 			}
 			Deliver(callback, result);
 		}
