@@ -550,7 +550,7 @@ public class SettingsView : PopupView, ObserverInterface
 
             // Steps run in order: first the player's own ID, then the profile picture and the
             // friend list. Server score data is loaded only if data collection is allowed. If that
-            // is not allowed, SERVER_DATA_LOAD_SUCCEEDED is never set on this path.
+            // is not allowed, the load ends at once as not done, which lifts the loading shroud.
             facebookManager.GetSelfID(delegate ()
             {
                 facebookManager.LoadSelfProfilePicture(delegate ()
@@ -587,6 +587,10 @@ public class SettingsView : PopupView, ObserverInterface
                     {
                         islandMapSubject.SetState(IslandMapSubject.State.SERVER_DATA_LOAD_FAILED);
                     }));
+                }
+                else
+                {
+                    islandMapSubject.SetState(IslandMapSubject.State.SERVER_DATA_LOAD_FAILED);
                 }
             },
             delegate ()

@@ -87,6 +87,36 @@ public class SocialJobTests
 		Game.Prefab("prefab/level-score-friend", typeof(FriendScoreView));
 	}
 
+	// Runs frames until the condition holds: the servers answer on their own threads, so this waits
+	// for them in wall time (at most 10 s).
+	private static void RunUntil(Func<bool> done)
+	{
+		System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
+		while (!done())
+		{
+			Assert.True(watch.Elapsed.TotalSeconds < 10, "The servers did not answer in time.");
+			EngineLoop.Frame(1f / 30f);
+			System.Threading.Thread.Sleep(1);
+		}
+	}
+
+	// The lines the program logs while the action runs (Application.OpenURL logs the address).
+	private static string Logged(Action action)
+	{
+		TextWriter console = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try
+		{
+			action();
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+		return log.ToString();
+	}
+
 	private static List<FriendScoreView> FriendScores(GameObject canvas)
 	{
 		return canvas.GetComponentsInChildren<FriendScoreView>().ToList();
@@ -225,8 +255,10 @@ public class SocialJobTests
 			EngineLoop.Run(1f);
 
 			settings.OnFacebookButtonClicked();
-			EngineLoop.Run(2f);
 			FacebookManager facebook = Game.Get<FacebookManager>(map);
+			RunUntil(() => player.Gem == 77 && player.GetScoreList().Count == 25
+				&& facebook.GetFacebookFriends().Count == 1 && facebook.GetFacebookFriends()[0].GetScore((LevelNumber)26) > 0);
+			EngineLoop.Run(1f);
 			Assert.Equal("100", FacebookManager.fbid);
 			Assert.Equal("Ann", FacebookManager.fbname);
 			Assert.NotNull(facebook.profilePicture);
@@ -363,5 +395,84 @@ public class SocialJobTests
 		Assert.Empty(settings.gMessageContent.GetComponentsInChildren<FacebookFriendAppRequestView>());
 		Assert.False(settings.gMessageBadge.activeSelf);
 		Game.NoScriptErrors();
+	}
+
+	[Fact]
+	public void SettingsPanelShowsVersionAndIdOpensAddressesAndConsentIsKeptAndHonoured()
+	{
+		string folder = Game.NewRun();
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		// A player in the EU, who is asked for consent.
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+		try
+		{
+			using (StatsServerStandIn stats = new StatsServerStandIn(Game.FreePort()))
+			using (BackendServerStandIn backend = new BackendServerStandIn(Game.FreePort()))
+			{
+				Hosts(stats, backend);
+				SettingsView settings = null;
+				DataCollectingView consent = null;
+				Action<GameObject> scene = canvas =>
+				{
+					settings = MapScene(canvas);
+					consent = Game.Add<DataCollectingView>(canvas);
+				};
+				LevelMapRoot map = Game.StartMap(scene);
+				Game.Get<IPlayer>(map).SetScore(LevelNumber.LEVEL_1, 500);
+				Game.Get<IPlayer>(map).SetStars(LevelNumber.LEVEL_1, 2);
+				EngineLoop.Run(1f);
+				string uid = Game.Get<StatsManager>(map).getUserId();
+				Assert.Equal("Version: 1.7.0", settings.txtVersion.text);
+				Assert.Equal("User ID: " + uid.Substring(0, 8), settings.txtUID.text);
+				string log = Logged(() =>
+				{
+					settings.OnSupportButtonClicked();
+					settings.OnPrivacyButtonClicked();
+					settings.OnTermsButtonClicked();
+				});
+				Assert.Contains("OpenURL: mailto:support@studio.example?subject=id" + uid.Substring(0, 8) + "v1.7.0", log);
+				Assert.Contains("OpenURL: https://www.studio.example/about/privacy-policy/", log);
+				Assert.Contains("OpenURL: https://www.studio.example/about/terms-conditions/", log);
+				Assert.True(settings.gButtonDataCollection.activeSelf);
+				RunUntil(() => stats.Posts("iaslogin").Count == 1);
+				consent.Decline();
+				Game.NoScriptErrors();
+
+				// The choice is kept into the next run: no login post, and a Facebook login sends nothing
+				// to the backend.
+				PlayerPrefs.Save();
+				Game.Restart(folder);
+				Hosts(stats, backend);
+				FB.SetAccountForTest("100", "Ann");
+				map = Game.StartMap(scene);
+				EngineLoop.Run(1f);
+				Assert.Single(stats.Posts("iaslogin"));
+				Assert.False(settings.gButtonDataCollection.activeSelf);
+				settings.OnFacebookButtonClicked();
+				EngineLoop.Run(2f);
+				Assert.True(FB.IsLoggedIn);
+				Assert.False(map.GetComponentInChildren<MapMenuView>().gDataLoadingShroud.activeSelf);
+				Assert.Equal(string.Empty, Load(backend, "LoadSelfData", "FBID=" + Utils.Md5Sum("100")));
+
+				// Accepted, a new login uploads this device's progress, and the next run posts its login.
+				consent.Accept();
+				settings.OnFacebookButtonClicked();
+				settings.OnFacebookButtonClicked();
+				RunUntil(() => Load(backend, "LoadLevelScore", "FBID=" + Utils.Md5Sum("100")) != string.Empty);
+				Assert.StartsWith(uid + ";", Load(backend, "LoadSelfData", "FBID=" + Utils.Md5Sum("100")));
+				Assert.Equal("1;500;2", Load(backend, "LoadLevelScore", "FBID=" + Utils.Md5Sum("100")));
+				Game.NoScriptErrors();
+				PlayerPrefs.Save();
+				Game.Restart(folder);
+				Hosts(stats, backend);
+				Game.StartMap(scene);
+				RunUntil(() => stats.Posts("iaslogin").Count == 2);
+				Game.NoScriptErrors();
+			}
+		}
+		finally
+		{
+			System.Globalization.CultureInfo.CurrentCulture = culture;
+		}
 	}
 }
