@@ -475,4 +475,38 @@ public class SocialJobTests
 			System.Globalization.CultureInfo.CurrentCulture = culture;
 		}
 	}
+
+	[Fact]
+	public void RateUsAfterLevel25OpensTheStoreAddress()
+	{
+		Game.NewRun();
+		LevelMapRoot map = Game.StartMap(canvas =>
+		{
+			MapScene(canvas);
+			AddFriendPrefabs(canvas);
+			Game.Prefab("prefab/popups/RATE_US", typeof(RateUsView));
+		});
+		IPlayer player = Game.Get<IPlayer>(map);
+		for (int level = 1; level <= 25; level++)
+		{
+			player.SetScore((LevelNumber)level, 1000);
+			player.SetStars((LevelNumber)level, 1);
+		}
+		player.MapNumber = (MapNumber)2;
+		player.LevelNumber = (LevelNumber)25;
+		player.SetCoinQuestStatus(CoinQuestStatus.NOT_PARTICIPATED);
+		EngineLoop.Run(1f);
+
+		// Level 25 has just been won, and the map takes over as it does on the way back.
+		player.SetLastPlayedLevelNumber((LevelNumber)25);
+		player.SuccessfullyBeatLastLevel = true;
+		Game.Get<NextActionCommand>(map).Execute();
+		EngineLoop.Run(2f);
+		Assert.Equal(26, (int)player.LevelNumber);
+		RateUsView rateUs = map.GetComponentInChildren<RateUsView>();
+		Assert.Contains("OpenURL: market://details?id=com.valralix.bird.blast", Logged(rateUs.OnRateUs));
+		EngineLoop.Run(2f);
+		Assert.Null(map.GetComponentInChildren<RateUsView>());
+		Game.NoScriptErrors();
+	}
 }
