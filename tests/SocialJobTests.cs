@@ -509,4 +509,87 @@ public class SocialJobTests
 		Assert.Null(map.GetComponentInChildren<RateUsView>());
 		Game.NoScriptErrors();
 	}
+
+	[Fact]
+	public void APlayedLevelPostsItsStatsAndTheCloudSaveReachesTheBackend()
+	{
+		Game.NewRun();
+		using (StatsServerStandIn stats = new StatsServerStandIn(Game.FreePort()))
+		using (BackendServerStandIn backend = new BackendServerStandIn(Game.FreePort()))
+		{
+			Hosts(stats, backend);
+			FB.SetAccountForTest("100", "Ann");
+			SettingsView settings = null;
+			LevelMapRoot map = Game.StartMap(canvas =>
+			{
+				settings = MapScene(canvas);
+				GameObject completed = Game.Prefab("prefab/popups/LEVEL_COMPLETED", typeof(LevelCompletedView));
+				completed.GetComponent<LevelCompletedView>().friendScoreSectionView = Game.Add<FriendScoreSectionView>(completed);
+			});
+			IPlayer player = Game.Get<IPlayer>(map);
+			for (int level = 1; level <= 26; level++)
+			{
+				player.SetScore((LevelNumber)level, 1000);
+				player.SetStars((LevelNumber)level, 1);
+			}
+			player.SetCoinQuestStatus(CoinQuestStatus.NOT_PARTICIPATED);
+			EngineLoop.Run(1f);
+
+			// The first login of this account saves this device's progress to the backend.
+			settings.OnFacebookButtonClicked();
+			string me = "FBID=" + Utils.Md5Sum("100");
+			RunUntil(() => Load(backend, "LoadLevelScore", me).Split(';').Length == 26 * 3);
+			RunUntil(() => Load(backend, "LoadSelfData", me) != string.Empty);
+			Assert.Equal("26", Load(backend, "LoadSelfData", me).Split(';')[10]);
+
+			// Level 27: three reds in a row win it with moves to spare.
+			MatchGameRoot match = Game.StartLevel(map, 27, canvas => canvas.GetComponentInChildren<BonusStars>(true).pooledObject.AddComponent<BonusStar>());
+			EngineLoop.Run(3f);
+			Grid grid = Game.Get<Grid>(match);
+			Game.Get<ElementSwapCommand>(match).Execute(new ElementSwapData(grid.getElement(1, 2, ElementLayer.TOP).Token, grid.getElement(2, 2, ElementLayer.TOP).Token));
+			RunUntil(() => UnityEngine.Object.FindObjectOfType<LevelCompletedView>());
+			RunUntil(() => stats.Posts("iasmlbyuser").Count == 1 && stats.Posts("iasavgstars").Count == 1 && stats.Posts("iasdata").Count == 1
+				&& stats.Posts("iasattemptsbyuser").Count == 1);
+			string uid = Game.Get<StatsManager>(map).getUserId();
+			Assert.Equal("27", stats.Posts("iasattemptsbyuser")[0]["Level"]);
+			Assert.Equal(uid, stats.Posts("iasattemptsbyuser")[0]["ID"]);
+			Assert.Equal("27", stats.Posts("iasdata")[0]["Level"]);
+			Assert.Equal(player.LastPlayedStars.ToString(), stats.Posts("iasavgstars")[0]["Stars"]);
+			Assert.Equal(player.LastPlayedScore.ToString(), stats.Posts("iasavgstars")[0]["Scores"]);
+			Assert.Equal("1", stats.Posts("iasmlbyuser")[0]["Win"]);
+			RunUntil(() => Load(backend, "LoadLevelScore", me).EndsWith(";27;" + player.LastPlayedScore + ";" + player.LastPlayedStars));
+			Game.NoScriptErrors();
+		}
+	}
+
+	[Fact]
+	public void AnAddfundsCommandFromTheBackendIsAppliedOnceAtTheStart()
+	{
+		string folder = Game.NewRun();
+		using (StatsServerStandIn stats = new StatsServerStandIn(Game.FreePort()))
+		using (BackendServerStandIn backend = new BackendServerStandIn(Game.FreePort()))
+		{
+			Hosts(stats, backend);
+			LevelMapRoot map = Game.StartMap(canvas => MapScene(canvas));
+			IPlayer player = Game.Get<IPlayer>(map);
+			player.SetScore(LevelNumber.LEVEL_1, 500);
+			player.Gem = 10;
+			EngineLoop.Run(1f);
+			string uid = Game.Get<StatsManager>(map).getUserId();
+			PlayerPrefs.Save();
+
+			// Support credits this player, and another one, before the next start.
+			backend.AddServerCommand(uid, "addfunds", "50");
+			backend.AddServerCommand(Guid.NewGuid().ToString(), "addfunds", "70");
+			Game.Restart(folder);
+			Hosts(stats, backend);
+			map = Game.StartMap(canvas => MapScene(canvas));
+			player = Game.Get<IPlayer>(map);
+			RunUntil(() => player.Gem != 10);
+			Assert.Equal(60, player.Gem);
+			// Done, the command is deleted, so it is not applied again.
+			RunUntil(() => Load(backend, "LoadServerCommands", "UID=" + uid) == string.Empty);
+			Game.NoScriptErrors();
+		}
+	}
 }
