@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using Assets.SimpleAndroidNotifications;
 using Facebook.Unity;
-using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -115,11 +114,6 @@ public class SocialJobTests
 			Console.SetOut(console);
 		}
 		return log.ToString();
-	}
-
-	private static List<FriendScoreView> FriendScores(GameObject canvas)
-	{
-		return canvas.GetComponentsInChildren<FriendScoreView>().ToList();
 	}
 
 	[Fact]
@@ -262,9 +256,10 @@ public class SocialJobTests
 			Assert.Equal("100", FacebookManager.fbid);
 			Assert.Equal("Ann", FacebookManager.fbname);
 			Assert.NotNull(facebook.profilePicture);
-			IslandMapView islandMap = mapCanvas.transform.parent.Find("IslandMapView").GetComponent<IslandMapView>();
 			PlayerMarker playerMarker = map.GetComponentInChildren<PlayerMarker>();
 			Assert.Same(facebook.profilePicture, playerMarker.srProfilePicture.sprite);
+			// The settings panel's island navigation: the player's own marker and Bob's.
+			Assert.Equal(2, settings.gNavigationContent.GetComponentsInChildren<PlayerSideMarker>(true).Length);
 			Assert.Equal("Log out", settings.txtFBButton.text);
 			Assert.Equal(25, player.GetScoreList().Count);
 			Assert.Equal(1025, player.GetScore((LevelNumber)25));
@@ -280,14 +275,16 @@ public class SocialJobTests
 
 			map.GetComponentsInChildren<LevelIconView>().Single(icon => icon.levelNumber == 26).OnClick();
 			EngineLoop.Run(1f);
-			Assert.Contains(FriendScores(mapCanvas), card => card.txtName.text == "Bob" && card.GetScore() == 4321);
+			Assert.Contains(mapCanvas.GetComponentsInChildren<FriendScoreView>(), card => card.txtName.text == "Bob" && card.GetScore() == 4321);
 
 			settings.OnFacebookButtonClicked();
 			EngineLoop.Run(1f);
 			Assert.False(FB.IsLoggedIn);
 			Assert.Equal(string.Empty, FacebookManager.fbid);
 			Assert.Empty(map.GetComponentsInChildren<PlayerFriendMarker>());
-			Assert.NotSame(facebook.profilePicture, playerMarker.srProfilePicture.sprite);
+			Assert.Empty(facebook.GetFacebookFriends());
+			Assert.Single(settings.gNavigationContent.GetComponentsInChildren<PlayerSideMarker>(true));
+			Assert.Same(playerMarker.defaultProfilePicture, playerMarker.srProfilePicture.sprite);
 			Assert.Equal("Connect", settings.txtFBButton.text);
 			Game.NoScriptErrors();
 		}
@@ -590,6 +587,84 @@ public class SocialJobTests
 			// Done, the command is deleted, so it is not applied again.
 			RunUntil(() => Load(backend, "LoadServerCommands", "UID=" + uid) == string.Empty);
 			Game.NoScriptErrors();
+		}
+	}
+
+	[Fact]
+	public void ADebugLevelLoadsFromItsFolderAndKeyRReplaysIt()
+	{
+		Game.NewRun();
+		LevelMapRoot map = Game.StartMap(canvas => MapScene(canvas));
+		IPlayer player = Game.Get<IPlayer>(map);
+		for (int level = 1; level <= 26; level++)
+		{
+			player.SetScore((LevelNumber)level, 1000);
+		}
+		player.SetCoinQuestStatus(CoinQuestStatus.NOT_PARTICIPATED);
+		EngineLoop.Run(1f);
+		DebugLevelButton.levelNumber = 27;
+		try
+		{
+			MatchGameRoot match = Game.StartLevel(map, 27, canvas => canvas.GetComponentInChildren<BonusStars>(true).pooledObject.AddComponent<BonusStar>());
+			EngineLoop.Run(3f);
+			// Data/DebugLevels/27 asks for five moves and ten yellows (Data/Levels/27: three moves, three reds).
+			Assert.Equal(5, (int)player.Moves);
+			Assert.Equal(ElementColor.YELLOW, (ElementColor)Game.Get<LevelConfig>(map).Data.goals[0].descriptor.color);
+			Grid grid = Game.Get<Grid>(match);
+			Game.Get<ElementSwapCommand>(match).Execute(new ElementSwapData(grid.getElement(1, 2, ElementLayer.TOP).Token, grid.getElement(2, 2, ElementLayer.TOP).Token));
+			EngineLoop.Run(3f);
+			Assert.Equal(4, (int)player.Moves);
+
+			Input.SetKey(KeyCode.R, true);
+			EngineLoop.Frame(1f / 30f);
+			Input.SetKey(KeyCode.R, false);
+			EngineLoop.Run(0.5f);
+			Assert.Equal("match-game", SceneManager.GetActiveScene().name);
+			Assert.False(match);
+			match = Game.StartLevel(map, 27, canvas => canvas.GetComponentInChildren<BonusStars>(true).pooledObject.AddComponent<BonusStar>());
+			EngineLoop.Run(3f);
+			Assert.Equal(5, (int)player.Moves);
+			Assert.Equal(ElementColor.RED, (ElementColor)Game.Get<Grid>(match).getElement(1, 2, ElementLayer.TOP).toElementData().color);
+			Game.NoScriptErrors();
+		}
+		finally
+		{
+			DebugLevelButton.levelNumber = 0;
+		}
+	}
+
+	[Fact]
+	public void MakeBotScoreWritesNineBotScoresForEachLevelFromItsThirdStar()
+	{
+		Game.NewRun();
+		string project = Path.Combine(Path.GetTempPath(), "matchgame-project-" + Guid.NewGuid().ToString("N"));
+		string scores = Path.Combine(project, "Assets", "Resources", "Data", "Scores");
+		Directory.CreateDirectory(scores);
+		string directory = Environment.CurrentDirectory;
+		// The editor tool runs in the project folder.
+		Environment.CurrentDirectory = project;
+		try
+		{
+			new GameObject("bot scores").AddComponent<MakeBotScore>().RandomOverwite();
+		}
+		finally
+		{
+			Environment.CurrentDirectory = directory;
+		}
+		int levels = 0;
+		while (Resources.Load<TextAsset>("Data/Levels/" + (levels + 1)) != null)
+		{
+			levels++;
+		}
+		Assert.Equal(Enumerable.Range(1, levels).Select(n => n + ".json"), Directory.GetFiles(scores).Select(Path.GetFileName).OrderBy(name => int.Parse(name.Split('.')[0])));
+		// Level 1's third star is 900: rank r of 1 to 9 scores 900 * (100 + 15 - 5r + [-5, 6)) / 100, in steps of 5.
+		int[] bots = File.ReadAllText(Path.Combine(scores, "1.json")).Split(',').Select(int.Parse).ToArray();
+		Assert.Equal(9, bots.Length);
+		Assert.All(bots, score => Assert.Equal(0, score % 5));
+		int[] sorted = bots.OrderByDescending(score => score).ToArray();
+		for (int rank = 1; rank <= 9; rank++)
+		{
+			Assert.InRange(sorted[rank - 1], 9 * (100 + 15 - 5 * rank - 5) - 5, 9 * (100 + 15 - 5 * rank + 6) + 5);
 		}
 	}
 }
