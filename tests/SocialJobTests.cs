@@ -16,10 +16,20 @@ using Xunit;
 public class SocialJobTests
 {
 	// What the level-map scene holds beside the harness's views: the settings side panel with the
-	// prefabs it instantiates, and the skeleton of the menu's gift box that its animation player plays.
+	// prefabs it instantiates; the islands' level icons have no child view until CreateLevelIcons
+	// makes it, and the level-icon prefab's sprites have their renderers.
 	private static SettingsView MapScene(GameObject canvas)
 	{
-		canvas.transform.Find("MapMenuView").GetComponent<MapMenuView>().sgpwiGiftBox.gameObject.AddComponent<Spine.Unity.SkeletonGraphic>();
+		for (int map = 1; map <= 10; map++)
+		{
+			foreach (LevelIconView icon in Resources.Load<GameObject>("prefab/level-map/map-" + map).GetComponentsInChildren<LevelIconView>(true))
+			{
+				UnityEngine.Object.DestroyImmediate(icon.levelIconChildView.gameObject);
+			}
+		}
+		LevelIconChildView iconChild = Resources.Load<LevelIconChildView>("prefab/level-map/level-icon");
+		iconChild.gBase.AddComponent<SpriteRenderer>();
+		iconChild.gEmpties.AddComponent<SpriteRenderer>();
 		SettingsView settings = Game.Add<SettingsView>(canvas);
 		settings.mapCamera = canvas.transform.parent.Find("Main Camera").GetComponent<MapCamera>();
 		settings.gNavigation.AddComponent<ScrollRect>();
@@ -540,7 +550,7 @@ public class SocialJobTests
 			Assert.Equal("26", Load(backend, "LoadSelfData", me).Split(';')[10]);
 
 			// Level 27: three reds in a row win it with moves to spare.
-			MatchGameRoot match = Game.StartLevel(map, 27, canvas => canvas.GetComponentInChildren<BonusStars>(true).pooledObject.AddComponent<BonusStar>());
+			MatchGameRoot match = Game.StartLevel(map, 27);
 			EngineLoop.Run(3f);
 			Grid grid = Game.Get<Grid>(match);
 			Game.Get<ElementSwapCommand>(match).Execute(new ElementSwapData(grid.getElement(1, 2, ElementLayer.TOP).Token, grid.getElement(2, 2, ElementLayer.TOP).Token));
@@ -605,7 +615,7 @@ public class SocialJobTests
 		DebugLevelButton.levelNumber = 27;
 		try
 		{
-			MatchGameRoot match = Game.StartLevel(map, 27, canvas => canvas.GetComponentInChildren<BonusStars>(true).pooledObject.AddComponent<BonusStar>());
+			MatchGameRoot match = Game.StartLevel(map, 27);
 			EngineLoop.Run(3f);
 			// Data/DebugLevels/27 asks for five moves and ten yellows (Data/Levels/27: three moves, three reds).
 			Assert.Equal(5, (int)player.Moves);
@@ -621,7 +631,7 @@ public class SocialJobTests
 			EngineLoop.Run(0.5f);
 			Assert.Equal("match-game", SceneManager.GetActiveScene().name);
 			Assert.False(match);
-			match = Game.StartLevel(map, 27, canvas => canvas.GetComponentInChildren<BonusStars>(true).pooledObject.AddComponent<BonusStar>());
+			match = Game.StartLevel(map, 27);
 			EngineLoop.Run(3f);
 			Assert.Equal(5, (int)player.Moves);
 			Assert.Equal(ElementColor.RED, (ElementColor)Game.Get<Grid>(match).getElement(1, 2, ElementLayer.TOP).toElementData().color);
