@@ -16,20 +16,9 @@ using Xunit;
 public class SocialJobTests
 {
 	// What the level-map scene holds beside the harness's views: the settings side panel with the
-	// prefabs it instantiates; the islands' level icons have no child view until CreateLevelIcons
-	// makes it, and the level-icon prefab's sprites have their renderers.
+	// prefabs it instantiates.
 	private static SettingsView MapScene(GameObject canvas)
 	{
-		for (int map = 1; map <= 10; map++)
-		{
-			foreach (LevelIconView icon in Resources.Load<GameObject>("prefab/level-map/map-" + map).GetComponentsInChildren<LevelIconView>(true))
-			{
-				UnityEngine.Object.DestroyImmediate(icon.levelIconChildView.gameObject);
-			}
-		}
-		LevelIconChildView iconChild = Resources.Load<LevelIconChildView>("prefab/level-map/level-icon");
-		iconChild.gBase.AddComponent<SpriteRenderer>();
-		iconChild.gEmpties.AddComponent<SpriteRenderer>();
 		SettingsView settings = Game.Add<SettingsView>(canvas);
 		settings.mapCamera = canvas.transform.parent.Find("Main Camera").GetComponent<MapCamera>();
 		settings.gNavigation.AddComponent<ScrollRect>();
