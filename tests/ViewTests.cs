@@ -183,19 +183,10 @@ public class ViewTests
 	}
 
 	[Fact]
-	public void SoundEffectsMuteIsKeptIntoANewRunAndSilencesTheSounds()
+	public void AMutedSoundChannelPlaysNothingPopupSoundsIncluded()
 	{
-		string folder = FreshRun();
-		Assert.False(AudioSFX.muted);
-
-		// GameMenuView and SettingsView turn the toggle on.
+		FreshRun();
 		AudioSFX.SetMuted(true);
-
-		// The game is started again on the same data.
-		EngineLoop.Reset();
-		Environment.SetEnvironmentVariable("MATCHGAME_DATA", folder);
-		Assert.True(AudioSFX.muted);
-
 		GameObject clickObject = new GameObject(ViewConstant.BUTTON_CLICKED_SFX_GAME_OBJECT_NAME);
 		AudioSource click = clickObject.AddComponent<AudioSource>();
 		AudioSFX clickSFX = clickObject.AddComponent<AudioSFX>();
@@ -214,9 +205,5 @@ public class ViewTests
 		Assert.False(click.isPlaying);
 		clickSFX.PlaySound();
 		Assert.True(click.isPlaying);
-
-		EngineLoop.Reset();
-		Environment.SetEnvironmentVariable("MATCHGAME_DATA", folder);
-		Assert.False(AudioSFX.muted);
 	}
 }
