@@ -17,11 +17,6 @@ namespace UnityEngine
 			set { objectName = value; }
 		}
 
-		public int GetInstanceID()
-		{
-			return instanceId;
-		}
-
 		private static bool IsNull(Object o)
 		{
 			return ReferenceEquals(o, null) || o.destroyed;
@@ -76,20 +71,6 @@ namespace UnityEngine
 			return (T)Instantiate((Object)original, parent, false);
 		}
 
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-		{
-			return (T)Instantiate((Object)original, parent, worldPositionStays);
-		}
-
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent = null) where T : Object
-		{
-			T copy = (T)Instantiate((Object)original, parent, false);
-			Transform t = copy is GameObject ? ((GameObject)(Object)copy).transform : ((Component)(Object)copy).transform;
-			t.position = position;
-			t.rotation = rotation;
-			return copy;
-		}
-
 		public static Object Instantiate(Object original)
 		{
 			return Instantiate(original, null, true);
@@ -100,7 +81,7 @@ namespace UnityEngine
 			return Instantiate(original, parent, false);
 		}
 
-		public static Object Instantiate(Object original, Transform parent, bool worldPositionStays)
+		private static Object Instantiate(Object original, Transform parent, bool worldPositionStays)
 		{
 			if (IsNull(original))
 			{
