@@ -89,6 +89,8 @@ public class LevelMapContext : MVCSContext
 		yield return null;
 		injectionBinder.GetInstance<QuestManager>().LoadQuests();
 		injectionBinder.GetInstance<IslandMapSubject>().SetState(IslandMapSubject.State.QUEST_LOADED);
+		// The quest panel shows the saved quest-coin count and the chest only on a quest update.
+		injectionBinder.GetInstance<IslandMapSubject>().SetState(IslandMapSubject.State.QUEST_UPDATE);
 		injectionBinder.GetInstance<LifeUpdateCommand>().Execute();
 		injectionBinder.GetInstance<IslandLoadCommand>().Execute();
 		yield return injectionBinder.GetInstance<DatabaseManager>().LoadServerCommands();

@@ -320,10 +320,13 @@ public class EconomyJobTests
 	public void QuestsLoadProgressFromPlayPayQuestCoinsAndANewOneComesAfterFourHours()
 	{
 		QuestsView quests = null;
-		LevelMapRoot map = Map(24, canvas => quests = AddQuests(canvas));
+		LevelMapRoot map = Map(24, canvas => quests = AddQuests(canvas), () => PlayerPrefs.SetInt("QuestCoinAmount", 47));
 		Game.Prefab("prefab/popups/RATE_US", typeof(RateUsView));
 		QuestManager manager = Game.Get<QuestManager>(map);
 		IPlayer player = Game.Get<IPlayer>(map);
+		// The saved quest coins show on the panel, and the chest jiggles, from the start.
+		Assert.Equal("47", quests.txtCoinAmount.text);
+		Assert.Equal("Idle Jiggle", quests.sgChest.GetComponent<SpineGraphicPlayerWithInterval>().animationName);
 		// Past level 8 and with no hunter level ahead, the first quests are passing level 25 and a colour to collect.
 		Assert.Equal(2, quests.gContent.GetComponentsInChildren<QuestItemView>().Length);
 		QuestReachLevel reach = manager.GetQuestList().OfType<QuestReachLevel>().Single();
@@ -349,7 +352,7 @@ public class EconomyJobTests
 		Assert.True(Find<MapMenuView>().gQuestBadge.activeSelf);
 		row.OnCollect();
 		EngineLoop.Run(2f);
-		Assert.Equal(1, player.Coin);
+		Assert.Equal(48, player.Coin);
 		Assert.Equal(new QuestAbstract[] { collect }, manager.GetQuestList());
 		Assert.Single(quests.gContent.GetComponentsInChildren<QuestItemView>());
 
