@@ -188,7 +188,7 @@ public abstract class ElementAbstract : IElement
 
     /// <summary>
     /// This only acts when the status is NONE, so a second clear during CLEARING, MOVING or
-    /// CREATING returns false. An element on a lower layer also hits the SUBSTATE cell below it.
+    /// CREATING returns false. An element on the top layer also hits the SUBSTATE cell below it.
     /// </summary>
     public virtual bool clear(bool visible = true)
     {
@@ -197,7 +197,7 @@ public abstract class ElementAbstract : IElement
         {
             Status = ElementStatus.CLEARING;
             activeElementList.Retain(this);
-            if (Layer != ElementLayer.TOP)
+            if (Layer == ElementLayer.TOP)
                 grid.hitCellHolder(new CellHolder(RC, ElementLayer.SUBSTATE), this);
             // An invisible clear still counts toward goals and quests, but it skips the view and
             // the score.

@@ -37,7 +37,8 @@ public abstract class ElementRetainAbstractView : ElementViewAbstract
 
     /// <summary>
     /// When this element breaks, the element it held takes over its cell (ElementCageAbstract), so
-    /// the child's view is handed to this view's own parent before this view goes away.
+    /// the child's view is handed to this view's own parent before this view goes away, takes the
+    /// cell, and ends the move the model marked it with.
     /// </summary>
     public override void startDestroying()
     {
@@ -45,6 +46,8 @@ public abstract class ElementRetainAbstractView : ElementViewAbstract
         if (child != null)
         {
             child.transform.SetParent(transform.parent);
+            child.UpdateLocation(Holder);
+            modelInterface.elementActionFinish(child.Token);
         }
         base.startDestroying();
     }
