@@ -44,6 +44,12 @@ public sealed class GridCompleteCommand : MatchGameCommand
         {
             clearMatches();
         }
+        // Sinkers and eggs that reached their way out (the bottom, a nest) leave through their
+        // spawning mechanics.
+        if (grid.IsIdle())
+        {
+            grid.clearSpawnableMechanics();
+        }
 
         // Releasing stops at the first mechanic that leaves the grid busy; the rest follow on a
         // later call. After the level is complete only the bonus boosters' work is settled.
