@@ -5,7 +5,9 @@ using Xunit;
 
 /// <summary>
 /// Special pieces in play (issue 14): underlays under a match, cages and ice freeing their piece,
-/// the hunter beaten. Levels 901-903 are played from the map with real swaps; grid row 0 is the top.
+/// the hunter beaten, blockers hit by a match beside them, collectables that fall to the bottom,
+/// chargers and spawners. Levels 901-903 and 921-923 (tests/Data) are played from the map with real
+/// swaps; grid row 0 is the top.
 /// </summary>
 public class MechanicJobTests
 {
@@ -29,6 +31,13 @@ public class MechanicJobTests
 			Game.Prefab("prefab/" + ViewConstant.ELEMENT_ICE_VIEW_PREFAB, typeof(ElementIceView));
 			Game.Prefab("prefab/cage-destroy");
 			Game.Prefab("prefab/snow-destroy");
+			Game.Prefab("prefab/" + ViewConstant.ELEMENT_DJEMBE_DRUM_VIEW_PREFAB, typeof(ElementDrumView));
+			Game.Prefab("prefab/drum-note", typeof(UnityEngine.UI.Image));
+			Game.Prefab("prefab/" + ViewConstant.ELEMENT_FLOWER_COLOR_VIEW_PREFAB, typeof(ElementFlowerColorView));
+			Game.Prefab("prefab/" + ViewConstant.ELEMENT_TURTLE_VIEW_PREFAB, typeof(ElementTurtleView));
+			Game.Prefab("prefab/" + ViewConstant.ELEMENT_NEST_VIEW_PREFAB, typeof(ElementNestView));
+			Game.Prefab("prefab/" + ViewConstant.ELEMENT_NEST_EGG_VIEW_PREFAB, typeof(ElementNestEggView));
+			Game.Prefab("prefab/" + ViewConstant.ELEMENT_ICE_GENERATOR_VIEW_PREFAB, typeof(ElementIceGeneratorView));
 			if (build != null)
 			{
 				build(canvas);
@@ -46,6 +55,14 @@ public class MechanicJobTests
 			EngineLoop.Frame(1f / 30f);
 		}
 		Assert.True(grid.Enabled);
+		Game.NoScriptErrors();
+	}
+
+	/// <summary>A swap, then frames until the grid takes the next one.</summary>
+	private static void Play(MatchGameRoot match, int row1, int column1, int row2, int column2)
+	{
+		Swap(match, row1, column1, row2, column2);
+		Settle(Game.Get<Grid>(match));
 	}
 
 	private static void Swap(MatchGameRoot match, int row1, int column1, int row2, int column2)
@@ -72,6 +89,11 @@ public class MechanicJobTests
 		return Game.Get<LevelObjectiveInterface>(match).getGoalRest(new ElementDescriptor(type));
 	}
 
+	private static int Collected(MatchGameRoot match, ElementType type)
+	{
+		return Game.Get<LevelObjectiveInterface>(match).assertGoal(new ElementDescriptor(type)).ToGoalData().fact;
+	}
+
 	private static int Count(Grid grid, ElementType type, ElementLayer layer = ElementLayer.TOP)
 	{
 		return Enumerable.Range(0, grid.RowCount * grid.ColumnCount).Count(i => grid.getElement(i / grid.ColumnCount, i % grid.ColumnCount, layer)?.Type == type);
@@ -85,16 +107,14 @@ public class MechanicJobTests
 		Grid grid = Game.Get<Grid>(match);
 
 		// Red brought up beside them clears the three reds and the jelly and honey under them.
-		Swap(match, 0, 2, 1, 2);
-		Settle(grid);
+		Play(match, 0, 2, 1, 2);
 		Assert.Null(grid.getElement(0, 0, ElementLayer.SUBSTATE));
 		Assert.Null(grid.getElement(0, 1, ElementLayer.SUBSTATE));
 		Assert.Equal(0, Rest(match, ElementType.JELLY));
 		Assert.Equal(0, Rest(match, ElementType.BEE_HONEY));
 
 		// Purples down the right column from the grass: the grass spreads under the other two.
-		Swap(match, 2, 3, 2, 4);
-		Settle(grid);
+		Play(match, 2, 3, 2, 4);
 		Assert.Equal(3, Count(grid, ElementType.SPREADING_JELLY, ElementLayer.SUBSTATE));
 		Assert.Equal(7, Rest(match, ElementType.SPREADING_JELLY));
 		Game.NoScriptErrors();
@@ -113,8 +133,7 @@ public class MechanicJobTests
 		Token steeled = ((IElementCageable)grid.getElement(4, 4, ElementLayer.TOP)).getProtegee().Token;
 
 		// Reds matched in the row above break the cage and the ice; their reds take the cells.
-		Swap(match, 3, 2, 2, 2);
-		Settle(grid);
+		Play(match, 3, 2, 2, 2);
 		Assert.Equal(red, grid.getElement(4, 0, ElementLayer.TOP).Token);
 		Assert.Equal(iced, grid.getElement(4, 2, ElementLayer.TOP).Token);
 		Assert.Equal(0, Count(grid, ElementType.CAGE) + Count(grid, ElementType.ICE));
@@ -127,8 +146,7 @@ public class MechanicJobTests
 		Assert.Equal(ElementType.STEELCAGE, grid.getElement(4, 4, ElementLayer.TOP).Type);
 
 		// The stripe fired down the column breaks the steel cage.
-		Swap(match, 2, 4, 3, 4);
-		Settle(grid);
+		Play(match, 2, 4, 3, 4);
 		Assert.Equal(steeled, grid.getElement(4, 4, ElementLayer.TOP).Token);
 		Game.NoScriptErrors();
 	}
@@ -152,16 +170,13 @@ public class MechanicJobTests
 		Assert.IsType<LevelObjectivePirate>(objective);
 
 		// Blues, then oranges, in the top rows: on the second turn the hunter cages two pieces.
-		Swap(match, 1, 2, 0, 2);
-		Settle(grid);
+		Play(match, 1, 2, 0, 2);
 		Assert.Equal(0, Count(grid, ElementType.CAGE));
-		Swap(match, 0, 3, 0, 4);
-		Settle(grid);
+		Play(match, 0, 3, 0, 4);
 		Assert.Equal(2, Count(grid, ElementType.CAGE));
 
 		// Three reds in the bottom row break the cage beside them; three more beat the hunter.
-		Swap(match, 5, 2, 4, 2);
-		Settle(grid);
+		Play(match, 5, 2, 4, 2);
 		Assert.Equal(1, Count(grid, ElementType.CAGE));
 		Assert.False(objective.checkOnCleared());
 		Swap(match, 3, 3, 3, 4);
@@ -172,5 +187,66 @@ public class MechanicJobTests
 		Assert.NotNull(UnityEngine.Object.FindObjectOfType<LevelCompletedView>());
 		Assert.True(Game.Get<IPlayer>(match).SuccessfullyBeatLastLevel);
 		Game.NoScriptErrors();
+	}
+
+	[Fact]
+	public void BlockersBesideAMatchAreHitAsTheirClassesSay()
+	{
+		// Row 1 reds 1 1 2 1: the swap makes three reds over the stone head, the drum and the flower.
+		MatchGameRoot match = Level(921);
+		Grid grid = Game.Get<Grid>(match);
+		IElement stoneHead = grid.getElement(2, 0), drum = grid.getElement(2, 1);
+		ElementColorFlower flower = (ElementColorFlower)grid.getElement(2, 2);
+		Assert.Equal(6, flower.GetCharge());
+
+		Play(match, 1, 2, 1, 3);
+		Assert.Equal(9, (int)Game.Get<IPlayer>(match).Moves);
+		Assert.Same(stoneHead, grid.getElement(2, 0));
+		Assert.Same(drum, grid.getElement(2, 1));
+		Assert.Equal(1, Collected(match, ElementType.BLOCKER_DJEMBE_DRUM));
+		Assert.Same(flower, grid.getElement(2, 2));
+		Assert.Equal(5, flower.GetCharge());
+		Assert.DoesNotContain(ElementColor.RED, flower.ColorPetals);
+	}
+
+	[Fact]
+	public void TurtleAndEggFallingToTheBottomAreCollected()
+	{
+		// The bottom row's reds clear under the turtle and the egg, which fall onto the bottom row.
+		MatchGameRoot match = Level(922);
+		Grid grid = Game.Get<Grid>(match);
+		Token turtle = grid.getElement(3, 1).Token, egg = grid.getElement(3, 2).Token;
+
+		Play(match, 4, 2, 4, 3);
+		Assert.Equal(9, (int)Game.Get<IPlayer>(match).Moves);
+		Assert.Null(grid.getElement(turtle));
+		Assert.Equal(1, Collected(match, ElementType.SINKER_TURTLE));
+		Assert.Null(grid.getElement(egg));
+		Assert.Equal(0, Count(grid, ElementType.SINKER_TURTLE) + Count(grid, ElementType.EGG));
+	}
+
+	[Fact]
+	public void IceGeneratorSpreadsUnlessHitAndNestCatchesEggsThatDropIn()
+	{
+		// The generator sits top right; the egg at (2,2) over the nest (two eggs of three) at (4,2).
+		MatchGameRoot match = Level(923);
+		Grid grid = Game.Get<Grid>(match);
+		Token nest = grid.getElement(4, 2).Token, egg = grid.getElement(2, 2).Token;
+
+		// Three reds beside the generator: a hit generator holds the ice back that turn.
+		Play(match, 0, 2, 1, 2);
+		Assert.Equal(0, Count(grid, ElementType.ICE));
+		Assert.Equal(ElementType.EGG, grid.getElement(egg).Type);
+
+		// Three reds away from it under the egg: ice spreads next to the generator, the egg drops
+		// into the nest, which is full and leaves for its goal, and a new egg drops in from the top.
+		Play(match, 3, 2, 3, 3);
+		Assert.Equal(8, (int)Game.Get<IPlayer>(match).Moves);
+		Assert.Equal(ElementType.ICE, grid.getElement(0, 3).Type);
+		Assert.Equal(1, Count(grid, ElementType.ICE));
+		Assert.Null(grid.getElement(egg));
+		Assert.Null(grid.getElement(nest));
+		Assert.Equal(1, Collected(match, ElementType.EGG_NEST));
+		Assert.Equal(1, Count(grid, ElementType.EGG));
 	}
 }
