@@ -12,7 +12,7 @@ using Xunit;
 public class MechanicJobTests
 {
 	/// <summary>
-	/// Level n played from the map, with the element prefabs its pieces use. The canvas renders
+	/// Level n played from the map. The canvas renders
 	/// through the camera, so it is scaled as Unity scales such a canvas and pieces fall quickly.
 	/// </summary>
 	private static MatchGameRoot Level(int n, Action<GameObject> build = null)
@@ -23,21 +23,6 @@ public class MechanicJobTests
 		MatchGameRoot match = Game.StartLevel(map, n, canvas =>
 		{
 			canvas.transform.localScale = Vector3.one * 0.01f;
-			Game.Prefab("prefab/" + ViewConstant.ELEMENT_JELLY_VIEW_PREFAB, typeof(ElementSimpleView));
-			Game.Prefab("prefab/" + ViewConstant.ELEMENT_HONEY_VIEW_PREFAB, typeof(ElementHoneyView));
-			Game.Prefab("prefab/" + ViewConstant.ELEMENT_SPREADING_GRASS_VIEW_PREFAB, typeof(ElementSpreadingGrassView));
-			Game.Prefab("prefab/" + ViewConstant.ELEMENT_CAGE_VIEW_PREFAB, typeof(ElementCageView));
-			Game.Prefab("prefab/" + ViewConstant.ELEMENT_STEEL_CAGE_VIEW_PREFAB, typeof(ElementSteelCageView));
-			Game.Prefab("prefab/" + ViewConstant.ELEMENT_ICE_VIEW_PREFAB, typeof(ElementIceView));
-			Game.Prefab("prefab/cage-destroy");
-			Game.Prefab("prefab/snow-destroy");
-			Game.Prefab("prefab/" + ViewConstant.ELEMENT_DJEMBE_DRUM_VIEW_PREFAB, typeof(ElementDrumView));
-			Game.Prefab("prefab/drum-note", typeof(UnityEngine.UI.Image));
-			Game.Prefab("prefab/" + ViewConstant.ELEMENT_FLOWER_COLOR_VIEW_PREFAB, typeof(ElementFlowerColorView));
-			Game.Prefab("prefab/" + ViewConstant.ELEMENT_TURTLE_VIEW_PREFAB, typeof(ElementTurtleView));
-			Game.Prefab("prefab/" + ViewConstant.ELEMENT_NEST_VIEW_PREFAB, typeof(ElementNestView));
-			Game.Prefab("prefab/" + ViewConstant.ELEMENT_NEST_EGG_VIEW_PREFAB, typeof(ElementNestEggView));
-			Game.Prefab("prefab/" + ViewConstant.ELEMENT_ICE_GENERATOR_VIEW_PREFAB, typeof(ElementIceGeneratorView));
 			if (build != null)
 			{
 				build(canvas);
