@@ -99,13 +99,16 @@ public class BoosterJobTests
 	}
 
 	/// <summary>
-	/// The level detail popup's prefab with its three pre-level booster buttons (toggles), as the
-	/// asset holds it.
+	/// The level detail popup's prefab with its leaderboard and its three pre-level booster buttons
+	/// (toggles), as the asset holds it.
 	/// </summary>
 	private static void AddLevelDetail()
 	{
 		GameObject detail = Game.Prefab("prefab/popups/" + PopupType.LEVEL_DETAIL, typeof(LevelDetailView));
-		Game.SetField(detail.GetComponent<LevelDetailView>(), "friendScoreSectionView", Game.Add<FriendScoreSectionView>(detail));
+		FriendScoreSectionView leaderboard = Game.Add<FriendScoreSectionView>(detail);
+		leaderboard.botSprites = new Sprite[10];
+		Game.Prefab("prefab/level-score-friend", typeof(FriendScoreView));
+		Game.SetField(detail.GetComponent<LevelDetailView>(), "friendScoreSectionView", leaderboard);
 		BoosterButtonView[] buttons = { Game.Add<PreLevelExtraMovesButtonView>(detail), Game.Add<PreLevelBoosterStripeBombButtonView>(detail), Game.Add<PreLevelBoosterSuperColorButtonView>(detail) };
 		foreach (BoosterButtonView button in buttons)
 		{

@@ -7,9 +7,16 @@ using Xunit;
 /// <summary>
 /// Playing a level (issue 11, jobs 4, 5, 6, 12, 13, 14): the start from the level detail, a turn,
 /// the win, out of moves, the loss and the quit, each entered where its button or caller enters it.
+/// Levels shaped for a test (one move, a goal met in one swap) are debug levels of the test data
+/// (Data/DebugLevels), which LevelConfig loads while DebugLevelButton.levelNumber is set.
 /// </summary>
-public class PlayJobTests
+public class PlayJobTests : IDisposable
 {
+	public void Dispose()
+	{
+		DebugLevelButton.levelNumber = 0;
+	}
+
 	/// <summary>A later run's map (levels 1 to beaten have scores, so it stays on the map).</summary>
 	private static LevelMapRoot Map(int beaten)
 	{
@@ -54,7 +61,14 @@ public class PlayJobTests
 		EngineLoop.Frame(1f / 30f);
 	}
 
-	/// <summary>Level 5's one move spent on a match; its goal cannot be met, so OUT_OF_MOVES opens.</summary>
+	/// <summary>The leaderboard of a popup prefab: its score card prefab and the bots' pictures.</summary>
+	private static void Leaderboard(FriendScoreSectionView section)
+	{
+		section.botSprites = new Sprite[10];
+		Game.Prefab("prefab/level-score-friend", typeof(FriendScoreView));
+	}
+
+	/// <summary>Debug level 5's one move spent on a match; its goal cannot be met, so OUT_OF_MOVES opens.</summary>
 	private static OutOfMovesView SpendTheLastMove(MatchGameRoot match)
 	{
 		Grid grid = Game.Get<Grid>(match);
@@ -83,7 +97,7 @@ public class PlayJobTests
 	{
 		LevelMapRoot map = Map(7);
 		GameObject detailPrefab = Game.Prefab("prefab/popups/LEVEL_DETAIL", typeof(LevelDetailView));
-		detailPrefab.GetComponent<LevelDetailView>().friendScoreSectionView = Game.Add<FriendScoreSectionView>(detailPrefab);
+		Leaderboard(detailPrefab.GetComponent<LevelDetailView>().friendScoreSectionView = Game.Add<FriendScoreSectionView>(detailPrefab));
 		Game.Prefab("prefab/popups/LIFE_SHOP", typeof(LifeShopView));
 		IPlayer player = Game.Get<IPlayer>(map);
 		player.LevelNumber = (LevelNumber)8;
@@ -113,6 +127,7 @@ public class PlayJobTests
 	public void SwapThatMatchesClearsScoresCascadesAndSpendsAMove()
 	{
 		LevelMapRoot map = Map(7);
+		DebugLevelButton.levelNumber = 8;
 		MatchGameRoot match = Level(map, 8);
 		Grid grid = Game.Get<Grid>(match);
 		IPlayer player = Game.Get<IPlayer>(match);
@@ -161,9 +176,10 @@ public class PlayJobTests
 		player.SetScore((LevelNumber)9, 1);
 		player.SetStars((LevelNumber)9, 2);
 		GameObject completed = Game.Prefab("prefab/popups/LEVEL_COMPLETED", typeof(LevelCompletedView));
-		completed.GetComponent<LevelCompletedView>().friendScoreSectionView = Game.Add<FriendScoreSectionView>(completed);
+		Leaderboard(completed.GetComponent<LevelCompletedView>().friendScoreSectionView = Game.Add<FriendScoreSectionView>(completed));
 		GameObject detail = Game.Prefab("prefab/popups/LEVEL_DETAIL", typeof(LevelDetailView));
-		detail.GetComponent<LevelDetailView>().friendScoreSectionView = Game.Add<FriendScoreSectionView>(detail);
+		Leaderboard(detail.GetComponent<LevelDetailView>().friendScoreSectionView = Game.Add<FriendScoreSectionView>(detail));
+		DebugLevelButton.levelNumber = 9;
 		MatchGameRoot match = Level(map, 9);
 		Grid grid = Game.Get<Grid>(match);
 		IPlayerAsset score = Game.Get<ScoreMeter>(match).playerScore;
@@ -197,6 +213,7 @@ public class PlayJobTests
 		LevelMapRoot map = Map(4);
 		Game.Go(Game.Prefab("prefab/popups/OUT_OF_MOVES", typeof(OutOfMovesView)), "Illustration");
 		Game.Prefab("prefab/popups/GEM_SHOP", typeof(GemShopView));
+		DebugLevelButton.levelNumber = 5;
 		MatchGameRoot match = Level(map, 5);
 		IPlayer player = Game.Get<IPlayer>(match);
 		Grid grid = Game.Get<Grid>(match);
@@ -236,6 +253,7 @@ public class PlayJobTests
 		Game.Go(Game.Prefab("prefab/popups/OUT_OF_MOVES", typeof(OutOfMovesView)), "Illustration");
 		Game.Prefab("prefab/popups/LEVEL_FAILED", typeof(LevelFailedView));
 		Game.Prefab("prefab/popups/LIFE_SHOP", typeof(LifeShopView));
+		DebugLevelButton.levelNumber = 5;
 		MatchGameRoot match = Level(map, 5);
 		IPlayer player = Game.Get<IPlayer>(map);
 		SpendTheLastMove(match).OnClose();

@@ -13,8 +13,13 @@ using Xunit;
 /// Jobs of group D: sound and notification settings, Facebook login and social requests, the
 /// settings panel, rate us, the background posts and the developer tools.
 /// </summary>
-public class SocialJobTests
+public class SocialJobTests : IDisposable
 {
+	public void Dispose()
+	{
+		DebugLevelButton.levelNumber = 0;
+	}
+
 	// What the level-map scene holds beside the harness's views: the settings side panel with the
 	// prefabs it instantiates.
 	private static SettingsView MapScene(GameObject canvas)
@@ -82,6 +87,7 @@ public class SocialJobTests
 		LevelDetailView detailView = detail.GetComponent<LevelDetailView>();
 		Game.SetField(detailView, "boosterButtonViews", new BoosterButtonView[0]);
 		detailView.friendScoreSectionView = Game.Add<FriendScoreSectionView>(detail);
+		detailView.friendScoreSectionView.botSprites = new Sprite[10];
 		Game.Prefab("prefab/level-score-friend", typeof(FriendScoreView));
 	}
 
@@ -521,6 +527,8 @@ public class SocialJobTests
 				settings = MapScene(canvas);
 				GameObject completed = Game.Prefab("prefab/popups/LEVEL_COMPLETED", typeof(LevelCompletedView));
 				completed.GetComponent<LevelCompletedView>().friendScoreSectionView = Game.Add<FriendScoreSectionView>(completed);
+				completed.GetComponent<LevelCompletedView>().friendScoreSectionView.botSprites = new Sprite[10];
+				Game.Prefab("prefab/level-score-friend", typeof(FriendScoreView));
 			});
 			IPlayer player = Game.Get<IPlayer>(map);
 			for (int level = 1; level <= 26; level++)
@@ -538,7 +546,8 @@ public class SocialJobTests
 			RunUntil(() => Load(backend, "LoadSelfData", me) != string.Empty);
 			Assert.Equal("26", Load(backend, "LoadSelfData", me).Split(';')[10]);
 
-			// Level 27: three reds in a row win it with moves to spare.
+			// Level 27, as debug level 27 of the test data: three reds in a row win it with moves to spare.
+			DebugLevelButton.levelNumber = 27;
 			MatchGameRoot match = Game.StartLevel(map, 27);
 			EngineLoop.Run(3f);
 			Grid grid = Game.Get<Grid>(match);
@@ -595,18 +604,18 @@ public class SocialJobTests
 		Game.NewRun();
 		LevelMapRoot map = Game.StartMap(canvas => MapScene(canvas));
 		IPlayer player = Game.Get<IPlayer>(map);
-		for (int level = 1; level <= 26; level++)
+		for (int level = 1; level <= 27; level++)
 		{
 			player.SetScore((LevelNumber)level, 1000);
 		}
 		player.SetCoinQuestStatus(CoinQuestStatus.NOT_PARTICIPATED);
 		EngineLoop.Run(1f);
-		DebugLevelButton.levelNumber = 27;
+		DebugLevelButton.levelNumber = 28;
 		try
 		{
-			MatchGameRoot match = Game.StartLevel(map, 27);
+			MatchGameRoot match = Game.StartLevel(map, 28);
 			EngineLoop.Run(3f);
-			// Data/DebugLevels/27 asks for five moves and ten yellows (Data/Levels/27: three moves, three reds).
+			// Data/DebugLevels/28 asks for five moves and ten yellows (Data/Levels/28: 22 moves, reds and oranges).
 			Assert.Equal(5, (int)player.Moves);
 			Assert.Equal(ElementColor.YELLOW, (ElementColor)Game.Get<LevelConfig>(map).Data.goals[0].descriptor.color);
 			Grid grid = Game.Get<Grid>(match);
@@ -620,7 +629,7 @@ public class SocialJobTests
 			EngineLoop.Run(0.5f);
 			Assert.Equal("match-game", SceneManager.GetActiveScene().name);
 			Assert.False(match);
-			match = Game.StartLevel(map, 27);
+			match = Game.StartLevel(map, 28);
 			EngineLoop.Run(3f);
 			Assert.Equal(5, (int)player.Moves);
 			Assert.Equal(ElementColor.RED, (ElementColor)Game.Get<Grid>(match).getElement(1, 2, ElementLayer.TOP).toElementData().color);
