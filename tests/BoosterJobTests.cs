@@ -18,27 +18,6 @@ public class BoosterJobTests
 	}
 
 	/// <summary>
-	/// A player who has beaten levels 1..beaten and stands on level; the program then starts again
-	/// on that data, as a later run would, and shows the map.
-	/// </summary>
-	private static LevelMapRoot LaterRun(int beaten, int level)
-	{
-		string folder = Game.NewRun();
-		IPlayer player = Game.StartMap().player;
-		for (int n = 1; n <= beaten; n++)
-		{
-			player.SetScore((LevelNumber)n, 1000);
-			player.SetStars((LevelNumber)n, 2);
-		}
-		player.LevelNumber = (LevelNumber)level;
-		PlayerPrefs.Save();
-		Game.Restart(folder);
-		LevelMapRoot map = Game.StartMap();
-		EngineLoop.Run(1f);
-		return map;
-	}
-
-	/// <summary>
 	/// The match scene's booster list with its item prefab (a toggle with the item view), and the
 	/// fox, bird and octopus that the scene holds for the hand boosters.
 	/// </summary>
@@ -174,7 +153,7 @@ public class BoosterJobTests
 	[Fact]
 	public void LevelSevenSwapStepRefusesAnyOtherSwap()
 	{
-		LevelMapRoot map = LaterRun(6, 7);
+		LevelMapRoot map = Game.LaterRun(6, 7);
 		MatchGameRoot match = Level(map, 7);
 		EngineLoop.Run(3f);
 		IPlayer player = Game.Get<IPlayer>(match);
@@ -198,7 +177,7 @@ public class BoosterJobTests
 	[Fact]
 	public void LevelFourTutorialGrantsFoxesAndWalksThroughUsingOne()
 	{
-		LevelMapRoot map = LaterRun(3, 4);
+		LevelMapRoot map = Game.LaterRun(3, 4);
 		MatchGameRoot match = Level(map, 4, AddHandBoosters);
 		EngineLoop.Run(3f);
 		IPlayer player = Game.Get<IPlayer>(match);
@@ -239,7 +218,7 @@ public class BoosterJobTests
 	[Fact]
 	public void HandBoostersFromTheListHitTheirTargetAndSpendOneOfTheStock()
 	{
-		LevelMapRoot map = LaterRun(17, 11);
+		LevelMapRoot map = Game.LaterRun(17, 11);
 		IPlayer player = map.player;
 		foreach (BoosterType type in new[] { BoosterType.FOX, BoosterType.BIRD, BoosterType.OCTOPUS, BoosterType.SUPER_COLOR })
 		{
@@ -293,7 +272,7 @@ public class BoosterJobTests
 	[Fact]
 	public void PreLevelBoostersToggledInTheLevelDetailApplyAtTheStart()
 	{
-		LevelMapRoot map = LaterRun(10, 11);
+		LevelMapRoot map = Game.LaterRun(10, 11);
 		IPlayer player = map.player;
 		BoosterType[] types = { BoosterType.PRE_LEVEL_EXTRA_MOVES, BoosterType.PRE_LEVEL_STRIPE_BOMBS, BoosterType.PRE_LEVEL_SUPER_COLORS };
 		foreach (BoosterType type in types)
@@ -337,7 +316,7 @@ public class BoosterJobTests
 	[Fact]
 	public void PreLevelBoosterBoughtWithGemsIsAddedAndTurnedOnAndTooFewGemsOpenTheGemShop()
 	{
-		LevelMapRoot map = LaterRun(10, 11);
+		LevelMapRoot map = Game.LaterRun(10, 11);
 		IPlayer player = map.player;
 		player.Gem = 100;
 		AddLevelDetail();
@@ -372,7 +351,7 @@ public class BoosterJobTests
 	[Fact]
 	public void HandBoosterOutOfStockOpensTheBoosterShopAndTheBoughtOneIsSelected()
 	{
-		LevelMapRoot map = LaterRun(10, 11);
+		LevelMapRoot map = Game.LaterRun(10, 11);
 		IPlayer player = map.player;
 		player.Gem = 100;
 		AddShops();

@@ -55,26 +55,13 @@ public class LevelDataTests
 	}
 
 	/// <summary>
-	/// Level n of a player who has beaten the levels before it, in the match scene with its hand boosters,
-	/// the hunter's objective panel and the views of the pieces the tutorials point at.
+	/// Level n of a later run that has beaten the levels before it, in the match scene with its hand boosters
+	/// and the hunter's objective panel.
 	/// </summary>
 	private static MatchGameRoot Level(int n)
 	{
-		string folder = Game.NewRun();
-		IPlayer player = Game.StartMap().player;
-		for (int level = 1; level < n; level++)
-		{
-			player.SetScore((LevelNumber)level, 1000);
-		}
-		player.LevelNumber = (LevelNumber)n;
-		PlayerPrefs.Save();
-		Game.Restart(folder);
-		LevelMapRoot map = Game.StartMap();
-		EngineLoop.Run(1f);
-		// The element view prefabs of the pieces the tutorials point at.
-		Game.Prefab("prefab/" + ViewConstant.ELEMENT_TURTLE_VIEW_PREFAB, typeof(ElementTurtleView));
-		Game.Prefab("prefab/" + ViewConstant.ELEMENT_NEST_VIEW_PREFAB, typeof(ElementNestView));
-		Game.Prefab("prefab/" + ViewConstant.ELEMENT_NEST_EGG_VIEW_PREFAB, typeof(ElementNestEggView));
+		LevelMapRoot map = Game.LaterRun(n - 1, n);
+		// The kakapo tutorial's arrow.
 		Game.Prefab("prefab/" + ViewConstant.KAKAPO_ARROW_PREFAB);
 		MatchGameRoot match = Game.StartLevel(map, n, canvas =>
 		{
