@@ -43,6 +43,8 @@ public class LevelDataTests
 				bool spawns = type == ElementType.SIMPLE ? data.elementColors.Contains(goal.descriptor.color)
 					: data.spawnableMechanic.elementType == type || cells.Any(cell => Regex.IsMatch(cell, codes[type]));
 				Assert.True(spawns, "level " + level + " goal " + type + " " + goal.descriptor.color);
+				// A colour flower has a petal of every colour, and only a piece of that colour takes it.
+				Assert.True(type != ElementType.COLOR_FLOWER || data.elementColors.Length == Enum.GetValues(typeof(ElementColor)).Length - 1, "level " + level);
 			}
 			// The hunter's health is the goals' sum; it attacks every turnFrequency turns with turnCageCount cages.
 			bool hunter = data.objectiveType == ObjectiveType.PIRATE;
