@@ -84,10 +84,7 @@ public class BoosterJobTests
 	private static void AddLevelDetail()
 	{
 		GameObject detail = Game.Prefab("prefab/popups/" + PopupType.LEVEL_DETAIL, typeof(LevelDetailView));
-		FriendScoreSectionView leaderboard = Game.Add<FriendScoreSectionView>(detail);
-		leaderboard.botSprites = new Sprite[10];
-		Game.Prefab("prefab/level-score-friend", typeof(FriendScoreView));
-		Game.SetField(detail.GetComponent<LevelDetailView>(), "friendScoreSectionView", leaderboard);
+		Game.SetField(detail.GetComponent<LevelDetailView>(), "friendScoreSectionView", Game.Leaderboard(detail));
 		BoosterButtonView[] buttons = { Game.Add<PreLevelExtraMovesButtonView>(detail), Game.Add<PreLevelBoosterStripeBombButtonView>(detail), Game.Add<PreLevelBoosterSuperColorButtonView>(detail) };
 		foreach (BoosterButtonView button in buttons)
 		{

@@ -71,9 +71,7 @@ public class LevelDataTests
 			GameObject item = Game.Prefab("test/hand-booster-item", typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Toggle), typeof(HandBoosterAssetView));
 			item.GetComponent<UnityEngine.UI.Toggle>().targetGraphic = item.GetComponent<UnityEngine.UI.Image>();
 			Game.SetField(canvas.GetComponentInChildren<HandBoosterAssetListView>(true), "Prefab", item);
-			ObjectivePirateView pirate = Game.Add<ObjectivePirateView>(canvas);
-			pirate.goalList = canvas.GetComponentInChildren<GoalListView>(true).gameObject;
-			Game.SetField(pirate, "HunterView", Game.Add<HunterView>(pirate.gameObject));
+			Game.AddHunter(canvas);
 		});
 		EngineLoop.Run(3f);
 		return match;

@@ -58,15 +58,13 @@ public class MapJobTests
 		{
 			star.SetActive(false);
 		}
-		view.friendScoreSectionView = Game.Add<FriendScoreSectionView>(prefab);
-		view.friendScoreSectionView.botSprites = new Sprite[10];
+		view.friendScoreSectionView = Game.Leaderboard(prefab);
 		BoosterButtonView[] buttons = { Game.Add<PreLevelExtraMovesButtonView>(prefab), Game.Add<PreLevelBoosterStripeBombButtonView>(prefab), Game.Add<PreLevelBoosterSuperColorButtonView>(prefab) };
 		foreach (BoosterButtonView button in buttons)
 		{
 			button.gameObject.AddComponent<UnityEngine.UI.Toggle>();
 		}
 		Game.SetField(view, "boosterButtonViews", buttons);
-		Game.Prefab("prefab/level-score-friend", typeof(FriendScoreView));
 	}
 
 	/// <summary>

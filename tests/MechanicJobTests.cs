@@ -142,13 +142,8 @@ public class MechanicJobTests
 		MatchGameRoot match = Level(903, canvas =>
 		{
 			GameObject completed = Game.Prefab("prefab/popups/LEVEL_COMPLETED", typeof(LevelCompletedView));
-			completed.GetComponent<LevelCompletedView>().friendScoreSectionView = Game.Add<FriendScoreSectionView>(completed);
-			ObjectivePirateView pirate = Game.Add<ObjectivePirateView>(canvas);
-			pirate.goalList = canvas.GetComponentInChildren<GoalListView>(true).gameObject;
-			HunterView hunter = Game.Add<HunterView>(canvas);
-			Game.SetField(hunter, "gridView", canvas.GetComponentInChildren<GridView>(true));
-			Game.SetField(pirate, "HunterView", hunter);
-			Game.Go(pirate.gameObject, "Health").AddComponent<HealthBarView>();
+			completed.GetComponent<LevelCompletedView>().friendScoreSectionView = Game.Leaderboard(completed);
+			Game.AddHunter(canvas);
 		});
 		Grid grid = Game.Get<Grid>(match);
 		LevelObjectiveInterface objective = Game.Get<LevelObjectiveInterface>(match);

@@ -61,13 +61,6 @@ public class PlayJobTests : IDisposable
 		EngineLoop.Frame(1f / 30f);
 	}
 
-	/// <summary>The leaderboard of a popup prefab: its score card prefab and the bots' pictures.</summary>
-	private static void Leaderboard(FriendScoreSectionView section)
-	{
-		section.botSprites = new Sprite[10];
-		Game.Prefab("prefab/level-score-friend", typeof(FriendScoreView));
-	}
-
 	/// <summary>Debug level 5's one move spent on a match; its goal cannot be met, so OUT_OF_MOVES opens.</summary>
 	private static OutOfMovesView SpendTheLastMove(MatchGameRoot match)
 	{
@@ -97,7 +90,7 @@ public class PlayJobTests : IDisposable
 	{
 		LevelMapRoot map = Map(7);
 		GameObject detailPrefab = Game.Prefab("prefab/popups/LEVEL_DETAIL", typeof(LevelDetailView));
-		Leaderboard(detailPrefab.GetComponent<LevelDetailView>().friendScoreSectionView = Game.Add<FriendScoreSectionView>(detailPrefab));
+		detailPrefab.GetComponent<LevelDetailView>().friendScoreSectionView = Game.Leaderboard(detailPrefab);
 		Game.Prefab("prefab/popups/LIFE_SHOP", typeof(LifeShopView));
 		IPlayer player = Game.Get<IPlayer>(map);
 		player.LevelNumber = (LevelNumber)8;
@@ -176,9 +169,9 @@ public class PlayJobTests : IDisposable
 		player.SetScore((LevelNumber)9, 1);
 		player.SetStars((LevelNumber)9, 2);
 		GameObject completed = Game.Prefab("prefab/popups/LEVEL_COMPLETED", typeof(LevelCompletedView));
-		Leaderboard(completed.GetComponent<LevelCompletedView>().friendScoreSectionView = Game.Add<FriendScoreSectionView>(completed));
+		completed.GetComponent<LevelCompletedView>().friendScoreSectionView = Game.Leaderboard(completed);
 		GameObject detail = Game.Prefab("prefab/popups/LEVEL_DETAIL", typeof(LevelDetailView));
-		Leaderboard(detail.GetComponent<LevelDetailView>().friendScoreSectionView = Game.Add<FriendScoreSectionView>(detail));
+		detail.GetComponent<LevelDetailView>().friendScoreSectionView = Game.Leaderboard(detail);
 		DebugLevelButton.levelNumber = 9;
 		MatchGameRoot match = Level(map, 9);
 		Grid grid = Game.Get<Grid>(match);

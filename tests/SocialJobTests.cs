@@ -86,9 +86,7 @@ public class SocialJobTests : IDisposable
 		GameObject detail = Game.Prefab("prefab/popups/LEVEL_DETAIL", typeof(LevelDetailView));
 		LevelDetailView detailView = detail.GetComponent<LevelDetailView>();
 		Game.SetField(detailView, "boosterButtonViews", new BoosterButtonView[0]);
-		detailView.friendScoreSectionView = Game.Add<FriendScoreSectionView>(detail);
-		detailView.friendScoreSectionView.botSprites = new Sprite[10];
-		Game.Prefab("prefab/level-score-friend", typeof(FriendScoreView));
+		detailView.friendScoreSectionView = Game.Leaderboard(detail);
 	}
 
 	// Runs frames until the condition holds: the servers answer on their own threads, so this waits
@@ -526,9 +524,7 @@ public class SocialJobTests : IDisposable
 			{
 				settings = MapScene(canvas);
 				GameObject completed = Game.Prefab("prefab/popups/LEVEL_COMPLETED", typeof(LevelCompletedView));
-				completed.GetComponent<LevelCompletedView>().friendScoreSectionView = Game.Add<FriendScoreSectionView>(completed);
-				completed.GetComponent<LevelCompletedView>().friendScoreSectionView.botSprites = new Sprite[10];
-				Game.Prefab("prefab/level-score-friend", typeof(FriendScoreView));
+				completed.GetComponent<LevelCompletedView>().friendScoreSectionView = Game.Leaderboard(completed);
 			});
 			IPlayer player = Game.Get<IPlayer>(map);
 			for (int level = 1; level <= 26; level++)
