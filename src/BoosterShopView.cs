@@ -98,8 +98,8 @@ public sealed class BoosterShopView : PopupView
 			boosterItemView3.SetAmount (10);
 			boosterItemView3.SetGemAmount (535);
 		}
-		// The base Show is called without the callBack argument.
-		base.Show ();
+		// The base Show is called with the callBack argument.
+		base.Show (callBack);
 	}
 
 	public override void Hide(TweenCallback callback = null) 
