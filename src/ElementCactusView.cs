@@ -55,8 +55,8 @@ public sealed class ElementCactusView : ElementViewAbstract
     public override void OnBeforeSpread()
     {
         // Skipped during "Flowers Spawn" so spreading does not cut that clip off; GetCurrent
-        // returns null on an empty track, which this check does not guard.
-        if(skeletonGraphic.AnimationState.GetCurrent(0).Animation != null && skeletonGraphic.AnimationState.GetCurrent(0).Animation.Name != "Flowers Spawn")
+        // returns null on an empty track, which this check guards.
+        if(skeletonGraphic.AnimationState.GetCurrent(0) != null && skeletonGraphic.AnimationState.GetCurrent(0).Animation != null && skeletonGraphic.AnimationState.GetCurrent(0).Animation.Name != "Flowers Spawn")
         skeletonGraphic.AnimationState.SetAnimation(0, "Hit 2", false).Complete += (TrackEntry a) => {
             skeletonGraphic.AnimationState.SetAnimation(0, "shake", true);
         };

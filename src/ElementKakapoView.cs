@@ -76,8 +76,8 @@ public sealed class ElementKakapoView : ElementViewAbstract
 	public override void OnSelectedSpecial()
 	{
 		// Reacts only while idle, so a tap does not cut off Move; GetCurrent returns null if track
-		// 0 is empty, which would throw here.
-		if (skeletonGraphic.AnimationState.GetCurrent(0).Animation.Name == "Idle Still")
+		// 0 is empty, which this check guards.
+		if (skeletonGraphic.AnimationState.GetCurrent(0) != null && skeletonGraphic.AnimationState.GetCurrent(0).Animation.Name == "Idle Still")
 		{
 			skeletonGraphic.AnimationState.SetAnimation(0, "Flap Tap", false).Complete += (TrackEntry a) => {
 				skeletonGraphic.AnimationState.SetAnimation(0, "Idle Still", false);
@@ -87,7 +87,7 @@ public sealed class ElementKakapoView : ElementViewAbstract
 
 	public override void OnSwapRefusedSpecial()
 	{
-		if (skeletonGraphic.AnimationState.GetCurrent(0).Animation.Name == "Idle Still")
+		if (skeletonGraphic.AnimationState.GetCurrent(0) != null && skeletonGraphic.AnimationState.GetCurrent(0).Animation.Name == "Idle Still")
 		{
 			skeletonGraphic.AnimationState.SetAnimation(0, "Flap Tap", false).Complete += (TrackEntry a) => {
 				skeletonGraphic.AnimationState.SetAnimation(0, "Idle Still", false);

@@ -10,9 +10,9 @@ public sealed class ElementSpiderView : ElementSimpleView
 
     public override void OnSelectedSpecial()
     {
-        // Bump only interrupts idle, so a running bump or flip is left alone; GetCurrent(0) must
-        // have an entry here.
-        if (skeletonGraphic != null && skeletonGraphic.AnimationState.GetCurrent(0).Animation.Name == "idle")
+        // Bump only interrupts idle, so a running bump or flip is left alone; an empty track 0
+        // (GetCurrent(0) is null) is left alone too.
+        if (skeletonGraphic != null && skeletonGraphic.AnimationState.GetCurrent(0) != null && skeletonGraphic.AnimationState.GetCurrent(0).Animation.Name == "idle")
         {
             var trackEntry = skeletonGraphic.AnimationState.SetAnimation(0, "bump", false);
             trackEntry.Complete += a => { skeletonGraphic.AnimationState.SetAnimation(0, "idle", false); };
