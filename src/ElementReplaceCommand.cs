@@ -79,6 +79,7 @@ public sealed class ElementReplaceCommand : MatchGameCoroutineAbstract
     /// </summary>
     public void Execute()
     {
+        bool dropped=false;
         int replacementCount=replacementList.Count();
 		for (int i = 0; i < replacementCount; i++)
         {
@@ -113,7 +114,35 @@ public sealed class ElementReplaceCommand : MatchGameCoroutineAbstract
                 // destination.
                 replacement.source=null;
             }
+            else if (replacement == null || !replacement.isActive)
+            {
+                if (replacement != null)
+                {
+                    replacement.clear();
+                    replacementStack.Push(replacement);
+                }
+                replacementList[i]=null;
+                dropped=true;
+            }
         }              
+
+        if (dropped)
+        {
+            replacementList.RemoveAll(r => r == null);
+
+            if (replacementList.Count() == 0)
+            {
+                if (onCompleteHandler!=null)
+                {
+                    onCompleteHandler.Invoke();
+                    onCompleteHandler=null;
+                }
+                else
+                {
+                    activeElementList.Release();
+                }
+            }
+        }
     }
     
     /// <summary>
