@@ -15,7 +15,7 @@ public sealed class ElementSpiderView : ElementSimpleView
         if (skeletonGraphic != null && skeletonGraphic.AnimationState.GetCurrent(0) != null && skeletonGraphic.AnimationState.GetCurrent(0).Animation.Name == "idle")
         {
             var trackEntry = skeletonGraphic.AnimationState.SetAnimation(0, "bump", false);
-            trackEntry.Complete += a => { skeletonGraphic.AnimationState.SetAnimation(0, "idle", false); };
+            trackEntry.Complete += a => { skeletonGraphic.AnimationState.SetAnimation(0, "idle", true); };
         }
     }
 
