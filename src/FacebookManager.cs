@@ -334,10 +334,13 @@ public class FacebookManager
 						{
 							var dict = (Dictionary<string, object>)item;
 
-							var temp1 = dict["from"];
+							object temp1;
+							dict.TryGetValue("from", out temp1);
 
-							var userInfo = (Dictionary<string, object>)temp1;
-							string data = (string)dict["data"];
+							var userInfo = temp1 as Dictionary<string, object>;
+							object temp2;
+							dict.TryGetValue("data", out temp2);
+							string data = temp2 as string;
 							string requestID = (string)dict["id"];
 
 							if(userInfo != null && data != null && requestID != null)
