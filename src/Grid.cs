@@ -369,6 +369,10 @@ public sealed class Grid
         if (element == null)
         {
             element = this.getElement (cellHolder);
+            if (element != null)
+            {
+                cellHolder = element.Holder;
+            }
             remove = true;
         }
 
