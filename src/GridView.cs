@@ -483,7 +483,7 @@ public sealed class GridView : View
             // When any kakapo element exists, every top-most cell gets an arrow sign placed 0.65
             // of a cell above it.
             bool hasKakapo = false;
-            for (int i = 0; i < data.elements.Count; i++)
+            for (int i = 0; data.elements != null && i < data.elements.Count; i++)
             {
                 if (data.elements[i].type == ElementType.KAKAPO)
                 {
