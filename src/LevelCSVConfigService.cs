@@ -96,7 +96,7 @@ public class LevelCSVConfigService : ILevelConfigService
             // Cell with anticlockwise track, assign track[1] or track[1,X]
             {@"T[\d]?[<](C[\d]+|[^C<\d]?)(\s*$)", setTrackAnticlockwised},
             // Cell with clockwise track, assign track[1] or track[1,X]
-            {@"T[\d]?(C[\d]+|[^C<\d]?)(\s*$)", setTrackClockwised},
+            {@"T[\d]?(C[\d]+|[^C<\dHS]?)(\s*$)", setTrackClockwised},
             // Cell with simple elements, assign simple element with color
             {@"[.](([\d]?)|(\s*$))", setSimpleElement},
             // Cell with stripe(vertical) booster, assign booster[1]
