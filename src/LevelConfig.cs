@@ -252,9 +252,9 @@ public sealed class LevelConfig
         {
             foreach (var kv in GoalTypeToElemetTypeMap)
             {
-                // Match throws ArgumentNullException on a null goalType, for instance when the
-                // JSON leaves a goal slot out.
-                if (kv.Key != null && kv.Key.Match(goalType).Success)
+                // A null goalType, for instance when the JSON leaves a goal slot out, matches
+                // nothing and the slot is skipped.
+                if (kv.Key != null && goalType != null && kv.Key.Match(goalType).Success)
                 {
                     var goalElementDescriptor = kv.Value;
                     GoalStruct goalStruct = new GoalStruct(amaunt, goalElementDescriptor);
@@ -279,7 +279,7 @@ public sealed class LevelConfig
         // Dictionary enumeration order is what decides between several matching patterns.
         foreach (var regex in map)
         {
-            if (regex.Value != null && regex.Value.Match(input).Success)
+            if (regex.Value != null && input != null && regex.Value.Match(input).Success)
             {
                 result = regex.Key;
                 break;
@@ -294,8 +294,8 @@ public sealed class LevelConfig
         LevelConfigData.SpawnableMechanic spawnableMechanic = new LevelConfigData.SpawnableMechanic();
         spawnableMechanic.elementType = ElementType.NONE;
         // Only the first drop-down entry is read. A JSON with no dropDowns field leaves the array
-        // null, and reading Length throws.
-        if (levelDataRaw.dropDowns.Length > 0)
+        // null, and no spawnable is set.
+        if (levelDataRaw.dropDowns != null && levelDataRaw.dropDowns.Length > 0)
         {
             var dropDown = levelDataRaw.dropDowns[0];
             spawnableMechanic.elementType = this.Matches(dropDown.type, SpawnableElementTypeMap);
@@ -316,8 +316,8 @@ public sealed class LevelConfig
         var list = new List<int>();
 
         const string pattern = @"\d+";
-        string input = exceptColumnsRaw;
-        // Regex.Matches throws on a null input, so a drop-down needs exceptColumns present.
+        string input = exceptColumnsRaw ?? string.Empty;
+        // A missing exceptColumns is read as empty, giving no excepted columns.
         MatchCollection matches = Regex.Matches(input, pattern);
 
         foreach (Match match in matches)
