@@ -102,10 +102,14 @@ public sealed class LevelSetupCommand : MatchGameCommand
         if (preLevelBoosters.Count > 0)
         {
             yield return StartCoroutine(applyPrelevelBoosters(preLevelBoosters));
+            // Types whose routine did not run (no replaceable elements, or an unhandled type) are
+            // dropped from the list without being consumed.
+            foreach (BoosterType remainingType in preLevelBoosters.ToList())
+            {
+                player.RemoveFromPreLevelBoosterList(remainingType);
+            }
             // Waits until the pre-level booster list is empty. Each apply routine removes its own
-            // type, so a type that never runs its routine leaves this wait pending. If the grid
-            // has no replaceable elements, the stripe and super color routines are skipped, and
-            // their types stay in the list.
+            // type, and any type left over is removed just above.
             yield return new WaitWhile(() => preLevelBoosters.Count > 0);
             // A short pause after the boosters finish, before the tutorials and the grid
             // completion step.
@@ -189,7 +193,7 @@ public sealed class LevelSetupCommand : MatchGameCommand
 
     /// <summary>
     /// Takes the player's chosen pre-level booster types. A type that is not listed here is never
-    /// applied or removed from the list.
+    /// applied or removed from the list by this routine.
     /// </summary>
     IEnumerator applyPrelevelBoosters(IEnumerable<BoosterType> preLevelBoosters)
     {
