@@ -17,11 +17,11 @@ public class HunterMarker : MonoBehaviour {
 
 	void Start() {
 		// Record original position
-		SetOriginalPosition(transform.localPosition);
+		SetOriginalPosition(transform.position);
 	}
 
 	/// <summary>
-	/// Sets the world position from the given value, while Start passes the local position.
+	/// Sets the world position from the given value; Start passes the current world position.
 	/// </summary>
 	public void SetOriginalPosition(Vector3 pos) {
 		originPos = pos;
