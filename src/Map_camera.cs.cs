@@ -170,7 +170,7 @@ public class MapCamera : MainCamera {
 				
 				// Read the last position and the last-last position
 				// Comparing new touch position with them and get the delta value for the movement
-				if (tOne.phase == TouchPhase.Began || tTwo.phase == TouchPhase.Began || prevTouchCount > 2)
+				if (tOne.phase == TouchPhase.Began || tTwo.phase == TouchPhase.Began || prevTouchCount != 2)
 				{
 					tOnePrevPos = tOne.position;
 					tTwoPrevPos = tTwo.position;
@@ -269,7 +269,8 @@ public class MapCamera : MainCamera {
 				Vector3 currentMouse = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 				Vector3 delta = currentMouse - Camera.main.transform.position;
 			   // The release velocity is only the movement of the last frame.
-			   inertia = new Vector2(prevX - delta.x, prevY - delta.y);
+			   if (prevY != Mathf.Infinity)
+			   	inertia = new Vector2(prevX - delta.x, prevY - delta.y);
 				prevX = Mathf.Infinity;
 				prevY = Mathf.Infinity;
 			}
