@@ -108,7 +108,10 @@ public sealed class MechanicSpider : MechanicElementAbstract
 						Reset ();
 						maxChargePlank = plankCharge;
 					}
-					plankList.Add (plank);
+					if (plankCharge == maxChargePlank)
+					{
+						plankList.Add (plank);
+					}
 				}
 			}
 		}
