@@ -49,10 +49,11 @@ public abstract class LevelMapCommandAbstract : LevelMapCoroutineAbstract, Obser
 
     protected void Notify()
     {
-        // Over here, we're take a snapshot of the list count, so don't worry about OutOfRange exceptions.
-        for (int i = 0, count = observerList.Count(); i < count; i++)
+        // Walks a copy of the list, so an observer that detaches during its update shifts nothing.
+        List<ObserverInterface> snapshot = new List<ObserverInterface>(observerList);
+        for (int i = 0, count = snapshot.Count(); i < count; i++)
         {
-            ObserverInterface observer = observerList.ElementAt(i);
+            ObserverInterface observer = snapshot.ElementAt(i);
             if (observer != null)
             {
                 observer.Update(this);

@@ -41,11 +41,12 @@ public abstract class ObservationSubject : ObservationSubjectInterface
 	protected void Notify()
 	{
 		// Observers are updated in the order they were attached. The count is read once before the
-		// loop.
-		int size = observerList.Count();
+		// loop, from a copy of the list taken at the same time.
+		List<ObserverInterface> snapshot = new List<ObserverInterface>(observerList);
+		int size = snapshot.Count();
 		for (int i=0; i<size; i++)
 		{
-			ObserverInterface observer = observerList.ElementAt(i);
+			ObserverInterface observer = snapshot.ElementAt(i);
 			if(observer != null)
 			{
 				observer.Update(this);
