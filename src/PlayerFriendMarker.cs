@@ -16,7 +16,7 @@ public class PlayerFriendMarker : MonoBehaviour {
   #region View lifecycle 
 	// Use this for initialization
 	void Start () {
-    SetOriginalPosition(transform.localPosition);
+    SetOriginalPosition(transform.position);
 	}	
   #endregion
   
