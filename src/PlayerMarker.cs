@@ -28,7 +28,7 @@ public class PlayerMarker : View {
 	// Use this for initialization
 	protected override void Start () {
     base.Start();
-    SetOriginalPosition(transform.localPosition);
+    SetOriginalPosition(transform.position);
 	}	
   #endregion
   
