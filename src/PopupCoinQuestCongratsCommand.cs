@@ -26,9 +26,9 @@ public class PopupCoinQuestCongratsCommand : PopupCommand {
 
 		// 1.5h unlimited life
 		player.Life = Math.Max(player.Life, 5);
-		// The start time is set 5400 s, 1.5 h, in the past, so the life timer sees 1.5 h already
-		// elapsed.
-		player.LifeUnlimitedStartedTime = DateTime.Now.AddSeconds(-5400);
+		// The start time is set 1800 s, 0.5 h, in the past, so the life timer sees 0.5 h already
+		// elapsed of its 2 h window, leaving 1.5 h.
+		player.LifeUnlimitedStartedTime = DateTime.Now.AddSeconds(-1800);
 		playerLifeTimer.Tick(int.MaxValue, player.LifeUnlimitedStartedTime);
 
 		databaseManager.SaveSelfData();
