@@ -151,8 +151,8 @@ public abstract class PopupView : View
 	{
 		if (gShroud != null)
 		{
-			// Waits for the shroud to fade in first, and only then slides. The callback fires only
-			// on this path.
+			// Waits for the shroud to fade in first, and only then slides. The callback fires when
+			// the slide completes.
 			StartCoroutine(ShroudFadeIn(delegate() {
 				transform.DOLocalMove(endPosition, duration, false)
 					.SetEase(easeType)
@@ -162,7 +162,8 @@ public abstract class PopupView : View
 		else
 		{
 			transform.DOLocalMove(endPosition, duration, false)
-				.SetEase(easeType);
+				.SetEase(easeType)
+				.OnComplete(callBack);
 		}
 	}
 
