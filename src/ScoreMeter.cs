@@ -28,6 +28,7 @@ public sealed class ScoreMeter {
     /// </summary>
     private static int SCORE_ZERO = 0;
     private ScoreHistory scoreHistory;
+    private HashSet<Token> clearedTokens = new HashSet<Token>();
 
     public ScoreMeter() {
 		this.scoreHistory = new ScoreHistory ();
@@ -57,6 +58,7 @@ public sealed class ScoreMeter {
 	/// </summary>
 	public void clear() {
 		this.scoreHistory.Clear ();
+		this.clearedTokens.Clear ();
 	}
 
 	/// <summary>
@@ -126,13 +128,13 @@ public sealed class ScoreMeter {
 	}
 
     /// <summary>
-    /// A hit always scores. A clear scores only if the element has never scored before. Boosters
+    /// A hit always scores. A clear scores only if the element has never been cleared before. Boosters
     /// and simple elements give a flat base score.
     /// </summary>
     private int setScore(IElement element, bool isClearing = true) {
         int score = SCORE_ZERO;
         if (element != null) {
-            if (!isClearing || !this.isScored (element)) {
+            if (!isClearing || this.clearedTokens.Add (element.Token)) {
                 if (element as IBoostable != null || element as ElementSimpleAbstract != null) {
                     score = SCORE_BASE;
                 } else {
