@@ -926,6 +926,7 @@ public class SettingsView : PopupView, ObserverInterface
                     appRequestViewList.Remove(appRequestViewList[i]);
                     Destroy(friendAppRequestView.gameObject);
                     facebookManager.DeleteAppRequest(requestids[j]);
+                    break;
                 }
             }
         }
@@ -974,7 +975,7 @@ public class SettingsView : PopupView, ObserverInterface
         else
         {
             // if false player doesn't say no and don't wann to collect data
-            DataPrivacy.SetPlayerOptedOutDataCollecting(true);
+            DataPrivacy.SetPlayerOptedOutDataCollecting(false);
             gSeparatorDataCollection.SetActive(true);
             gButtonDataCollection.SetActive(true);
         }
