@@ -311,6 +311,24 @@ public class BoosterJobTests
 	}
 
 	[Fact]
+	public void PreLevelStripeBombsWithNoFreePieceToTakeThemAreKeptAndTheLevelStarts()
+	{
+		// Level 904: every piece is in a cage but the two stripes in the middle.
+		Game.NewRun();
+		LevelMapRoot map = Game.StartMap();
+		EngineLoop.Run(1f);
+		IPlayer player = map.player;
+		player.IncreaseBoosterAsset(BoosterType.PRE_LEVEL_STRIPE_BOMBS);
+		player.AddToPreLevelBoosterList(BoosterType.PRE_LEVEL_STRIPE_BOMBS);
+		MatchGameRoot match = Level(map, 904);
+		EngineLoop.Run(6f);
+		Assert.Empty(player.GetPreLevelBoosterList());
+		Assert.Equal(1, Stock(player, BoosterType.PRE_LEVEL_STRIPE_BOMBS));
+		Assert.True(Game.Get<Grid>(match).Enabled);
+		Game.NoScriptErrors();
+	}
+
+	[Fact]
 	public void PreLevelBoosterBoughtWithGemsIsAddedAndTurnedOnAndTooFewGemsOpenTheGemShop()
 	{
 		LevelMapRoot map = Game.LaterRun(10, 11);

@@ -414,6 +414,8 @@ public class EconomyJobTests
 			Assert.True(player.HasBoosterAsset(booster, out held) && held == 1);
 		}
 		Assert.True(player.IsLifeUnlimited);
+		// Of the two-hour window, an hour and a half is left.
+		Assert.InRange((player.LifeUnlimitedStartedTime.AddHours(2) - DateTime.Now).TotalMinutes, 89, 90);
 		Assert.False(menu.gCoinProgressMeter.activeSelf);
 		Game.NoScriptErrors();
 	}

@@ -275,6 +275,8 @@ public class SocialJobTests : IDisposable
 			PlayerFriendMarker bob = Assert.Single(map.GetComponentsInChildren<PlayerFriendMarker>());
 			Assert.Equal(Utils.Md5Sum("200"), bob.GetFacebookID());
 			Assert.Equal(facebook.GetFacebookFriendByID("200").GetProfilePicture(), bob.srProfilePicture.sprite);
+			Transform level27 = map.GetComponentsInChildren<LevelIconView>().Single(icon => icon.levelNumber == 27).transform;
+			Assert.True(Vector3.Distance(level27.position + bob.offset, bob.transform.position) < 0.1f);
 
 			map.GetComponentsInChildren<LevelIconView>().Single(icon => icon.levelNumber == 26).OnClick();
 			EngineLoop.Run(1f);
