@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Tutorial and booster jobs (issue 11): in-level tutorials, hand boosters, pre-level boosters, buying boosters.</summary>
+/// <summary>Tutorial and booster jobs: in-level tutorials, hand boosters, pre-level boosters, buying boosters.</summary>
 public class BoosterJobTests
 {
 	private static TutorialView Tutorial()

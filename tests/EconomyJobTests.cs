@@ -7,7 +7,7 @@ using UnityEngine.Purchasing;
 using Xunit;
 
 /// <summary>
-/// The economy jobs (issue 11, group C): gems, lives, the daily wheel, quests, the coin chest, the
+/// The economy jobs: gems, lives, the daily wheel, quests, the coin chest, the
 /// coin pot and the coin quest, each run through the map scene as the program joins itself.
 /// </summary>
 public class EconomyJobTests

@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The shipped levels (issue 15): every island level loads and can be won; tutorial levels hold what their tutorials show.</summary>
+/// <summary>The shipped levels: every island level loads and can be won; tutorial levels hold what their tutorials show.</summary>
 public class LevelDataTests
 {
 	/// <summary>The layout descriptors (LevelCSVConfigService's table) that put a goal's element on the board.</summary>

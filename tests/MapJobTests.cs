@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>Map jobs (issue 11): launch, islands, level icons, return from a level, map events, birdpedia.</summary>
+/// <summary>Map jobs: launch, islands, level icons, return from a level, map events, birdpedia.</summary>
 public class MapJobTests
 {
 	/// <summary>

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Special pieces in play (issue 14): underlays under a match, cages and ice freeing their piece,
+/// Special pieces in play: underlays under a match, cages and ice freeing their piece,
 /// the hunter beaten, blockers hit by a match beside them, collectables that fall to the bottom,
 /// chargers and spawners. Levels 901-903 and 921-923 (tests/Data) are played from the map with real
 /// swaps; grid row 0 is the top.

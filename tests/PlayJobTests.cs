@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// Playing a level (issue 11, jobs 4, 5, 6, 12, 13, 14): the start from the level detail, a turn,
+/// Playing a level: the start from the level detail, a turn,
 /// the win, out of moves, the loss and the quit, each entered where its button or caller enters it.
 /// Levels shaped for a test (one move, a goal met in one swap) are debug levels of the test data
 /// (Data/DebugLevels), which LevelConfig loads while DebugLevelButton.levelNumber is set.
