@@ -111,7 +111,7 @@ public class BirdRewardCongratsView : PopupView
 
 		while(true)
 		{
-			float t	= (float)(Time.time - startedTime)/moveDuration;
+			float t	= (Time.time - startedTime)/moveDuration;
 
 			if (t >= 1.0f)
 			{

@@ -18,7 +18,7 @@ public sealed class ScoreMeter {
     private const int SCORE_CLEARING_FRUIT_PLATE = 300;
     private const int SCORE_CLEARING_STONE_ROCK = 100;
 
-    [Inject((object)PlayerAssetType.SCORE)]
+    [Inject(PlayerAssetType.SCORE)]
 	public IPlayerAsset playerScore { get; set; }
 	[Inject]
 	public ViewInterface viewInterface { get; set; }
