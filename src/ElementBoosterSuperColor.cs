@@ -58,20 +58,20 @@ public class ElementBoosterSuperColor : ElementAbstract, IBoostable, IElementCol
 	}
 
 	public bool activate(object activator = null, CellRC? rc = null) {
-		bool halo = false;
+		bool activated = false;
 		if (this.canActivate (activator)) {
-			halo = this.booster.activate (this, activator as IElement);
+			activated = this.booster.activate (this, activator as IElement);
 		}
-		return halo;
+		return activated;
 	}
 
 	// IElement block
 
 	override public bool onHit(object sender) {
-		bool halo = false;
+		bool activated = false;
 		if (sender != null && sender != this) {
-			halo = this.activate (sender);
+			activated = this.activate (sender);
 		}
-		return halo;
+		return activated;
 	}
 }

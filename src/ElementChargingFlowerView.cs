@@ -15,7 +15,7 @@ public sealed class ElementChargingFlowerView : ElementViewAbstract
     /// "Open 1".
     /// </summary>
     private int charge = int.MaxValue;
-    private Vector3 myScale2 = new Vector3(1.2f, 1.2f, 1.0f);
+    private Vector3 initScale = new Vector3(1.2f, 1.2f, 1.0f);
 
     public ElementChargingFlowerView() : base()
     {
@@ -25,7 +25,7 @@ public sealed class ElementChargingFlowerView : ElementViewAbstract
         base.init(elementData, gridView);
         SetCharge(elementData.charge);
         // Scale is set outright, not added, so repeated init gives 1.2 each time.
-        transform.localScale = myScale2;
+        transform.localScale = initScale;
 
     }
 

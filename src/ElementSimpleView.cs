@@ -373,14 +373,14 @@ public class ElementSimpleView : ElementViewAbstract
                 {
                     var moveXTween = transform.DOMoveX(x, 0.7f).SetEase(Ease.OutSine);
                     var moveYTween = transform.DOMoveY(y, 0.7f).SetEase(Ease.InSine);
-                    var scaleToZeroTween = transform.DOScale(Vector3.one * 0.4f, moveXTween.Duration())
+                    var shrinkTween = transform.DOScale(Vector3.one * 0.4f, moveXTween.Duration())
                         .SetEase(Ease.InSine);
 
                     var sequence2 = DOTween.Sequence();
                     sequence2
                         .Append(moveXTween)
                         .Join(moveYTween)
-                        .Join(scaleToZeroTween)
+                        .Join(shrinkTween)
                         .AppendCallback(() => { gridView.CompleteElementRemove(this); });
                 });
 

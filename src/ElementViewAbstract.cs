@@ -472,9 +472,8 @@ public abstract class ElementViewAbstract : MatchGameViewAbstract
         // A touch is ignored while a hint is playing and for elements that cannot be swapped.
         if (!HasHintPlaying() && isSwappable)
         {
-            var fScale = 0.12727273f;
             var punchUpValue = new Vector2(-0.6f, -0.6f);
-            var punchUpTime = fScale;
+            var punchUpTime = 0.12727273f;
             var punchUpVibrato = 1;
 
             var punchDownValue = new Vector2(0.1f, 0.1f);

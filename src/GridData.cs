@@ -22,7 +22,7 @@ public class GridData
     public bool IsTheTopMostCell (CellRC rc)
     {
         var nextCell = rc;
-        bool hasFoundTopMostCell = false;
+        bool hasCellAbove = false;
 
         // This walks upward from rc, one row at a time, and returns false once any stored cell is
         // found above it. Row 0 is always topmost.
@@ -30,24 +30,24 @@ public class GridData
         {
             nextCell -= UnityEngine.Vector2.up;
 
-            bool isEmpty = false;
+            bool cellExists = false;
             for(int i=0; i < cells.Count; i++)
             {
                 if (cells [i].rc == nextCell)
                 {
-                    isEmpty = true;
+                    cellExists = true;
                     break;
                 }
             }
 
-            if (isEmpty)
+            if (cellExists)
             {
-                hasFoundTopMostCell = true;
+                hasCellAbove = true;
                 break;
             }
         }
 
-        if (!hasFoundTopMostCell)
+        if (!hasCellAbove)
             return true;
 
         return false;

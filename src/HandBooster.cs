@@ -199,14 +199,14 @@ public class HandBoosterSuperColor : HandBoosterAbstract
         bool activate = base.canActivate(activator);
         if (activate)
         {
-            var activatorAsElement = activator as IBoostable;
+            var activatorAsBoostable = activator as IBoostable;
             var activatorAsColorable = activator as IElementColorable;
 
             // The activator must be either boostable and not colorable, or colorable, not
             // boostable and not resistible. Elements that are both boostable and colorable are
             // rejected.
-            activate = (activatorAsElement != null && activatorAsColorable == null) ||
-            (activatorAsElement == null && activatorAsColorable != null && !(activator is IElementResistible));
+            activate = (activatorAsBoostable != null && activatorAsColorable == null) ||
+            (activatorAsBoostable == null && activatorAsColorable != null && !(activator is IElementResistible));
         }
         
         return activate;

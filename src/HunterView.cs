@@ -140,17 +140,17 @@ public sealed class HunterView : GoalAbstractView
 			for(int i = 0; i < elementTokenList.Count; ++i)
 			{
 				GameObject cage = UnityEngine.Object.Instantiate(cagePrefab, gridView.transform);
-				GameObject targetToken = gridView.getElement(elementTokenList[i]);
+				GameObject targetElement = gridView.getElement(elementTokenList[i]);
 
 				// A cage is created for every token, but only one with a matching grid element is
 				// animated.
-				if(cage != null && cage.transform != null && targetToken != null && targetToken.transform != null)
+				if(cage != null && cage.transform != null && targetElement != null && targetElement.transform != null)
 				{
 					cage.transform.localPosition = new Vector3(-5.0f, 304.0f, 0.0f);
 					cage.transform.localScale = new Vector3(3.62f, 4.02f, 1.0f);
 
 					Sequence sequence = DOTween.Sequence();
-					sequence.Append(cage.transform.DOMove(targetToken.transform.position, CAGE_SPREADING_DURATION))
+					sequence.Append(cage.transform.DOMove(targetElement.transform.position, CAGE_SPREADING_DURATION))
 						.Join(cage.transform.DOScale(Vector3.one, CAGE_SPREADING_DURATION).SetEase(Ease.InBack))
 						.AppendCallback
 					(

@@ -302,9 +302,9 @@ public class IslandMapView : View, ObserverInterface
 																	, levelIconList[0].transform.position.y + Camera.main.orthographicSize * 0.15f
 																	, mapCamera.canvas.transform.position.z), 1f).SetEase(Ease.InOutSine))
 				.AppendCallback(() => {
-					GameObject gTutorialShroudBefore10 = Instantiate(Resources.Load(Path.Combine("prefab", "tutorial-shroud-before-level-2")), mapMenuView.transform.parent) as GameObject;
-					gTutorialShroudBefore10.transform.position = gTutorialShroudBefore10.transform.position - new Vector3(0f, Camera.main.orthographicSize * 0.15f);
-					TutorialShroudMap tutorialShroudMap = gTutorialShroudBefore10.GetComponent<TutorialShroudMap>();
+					GameObject gTutorialShroud = Instantiate(Resources.Load(Path.Combine("prefab", "tutorial-shroud-before-level-2")), mapMenuView.transform.parent) as GameObject;
+					gTutorialShroud.transform.position = gTutorialShroud.transform.position - new Vector3(0f, Camera.main.orthographicSize * 0.15f);
+					TutorialShroudMap tutorialShroudMap = gTutorialShroud.GetComponent<TutorialShroudMap>();
 					tutorialShroudMap.SetCallBack(()=>{
 						AnimatePlayerMarker();
 					});
@@ -379,9 +379,9 @@ public class IslandMapView : View, ObserverInterface
 																			, levelIconList[9].transform.position.y + Camera.main.orthographicSize * 0.15f
 																			, mapCamera.canvas.transform.position.z), 1f).SetEase(Ease.InOutSine))
 						.AppendCallback(()=> {
-							GameObject gTutorialShroudBefore10 = Instantiate(Resources.Load(Path.Combine("prefab", "tutorial-shroud-before-level-11")), mapMenuView.transform.parent) as GameObject;
-							gTutorialShroudBefore10.transform.position = gTutorialShroudBefore10.transform.position - new Vector3(0f, Camera.main.orthographicSize * 0.15f);
-							TutorialShroudMap tutorialShroudMap = gTutorialShroudBefore10.GetComponent<TutorialShroudMap>();
+							GameObject gTutorialShroud = Instantiate(Resources.Load(Path.Combine("prefab", "tutorial-shroud-before-level-11")), mapMenuView.transform.parent) as GameObject;
+							gTutorialShroud.transform.position = gTutorialShroud.transform.position - new Vector3(0f, Camera.main.orthographicSize * 0.15f);
+							TutorialShroudMap tutorialShroudMap = gTutorialShroud.GetComponent<TutorialShroudMap>();
 							tutorialShroudMap.SetCallBack(()=>{
 								AnimatePlayerMarker();
 							});

@@ -9,26 +9,26 @@ public sealed class LetsGoCoinQuestCommand
     public void Execute()
     {
         // Stays 0 when every coin-quest level is already collected.
-        LevelNumber nextLevelGameObject = (LevelNumber)0;
+        LevelNumber nextQuestLevel = (LevelNumber)0;
 
         for (int i = 0; i < player.coinQuest.collects.Count; i++)
         {
             if (!player.coinQuest.collects[i])
             {
-                nextLevelGameObject = player.coinQuest.levels[i];
+                nextQuestLevel = player.coinQuest.levels[i];
                 break;
             }
         }
 
         // When the first uncollected quest level is still beyond the unlocked frontier, the camera
         // flies to the highest unlocked level instead.
-        if (player.GetScoreList().Count < (int)nextLevelGameObject - 1)
+        if (player.GetScoreList().Count < (int)nextQuestLevel - 1)
         {
             player.LevelNumber = (LevelNumber)(player.GetScoreList().Count + 1);
         }
         else
         {
-            player.LevelNumber = nextLevelGameObject;
+            player.LevelNumber = nextQuestLevel;
         }
 
         islandMapSubject.SetState(IslandMapSubject.State.FLY_TO_LEVEL);

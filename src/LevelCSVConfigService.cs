@@ -943,8 +943,8 @@ public class LevelCSVConfigService : ILevelConfigService
     void SetChest(Grid.Cell cell, string descriptor)
     {
         // For a plain "CH" no digits are found, so the count falls back to 0.
-        var cookieCount = parseNumber(descriptor, 0); // if pattern is “CH”, cookieCount should be 0
-        var element = elementCreator.CreateChest(cookieCount);
+        var charge = parseNumber(descriptor, 0); // if pattern is “CH”, charge should be 0
+        var element = elementCreator.CreateChest(charge);
         setCellElement(element, cell);
     }
 

@@ -50,8 +50,8 @@ public sealed class MechanicButterfly : MechanicSpawnableAbstract
 		// A butterfly that moved during this turn cannot leave in the same pass.
 		if (!movedButterflies.Contains (element) &&
 			grid.ContainsElement (element)) {
-			CellHolder columnBottomCellHolder = grid.GetColumnTopCell (element.RC.column);
-			check = element.Holder == columnBottomCellHolder;
+			CellHolder columnTopCellHolder = grid.GetColumnTopCell (element.RC.column);
+			check = element.Holder == columnTopCellHolder;
 		}
 		return check;
 	}
@@ -147,11 +147,11 @@ public sealed class MechanicButterfly : MechanicSpawnableAbstract
 						grid.setElement (element, columnBottomCellHolder);
 					}
 
-					// The route starts one row above the bottom cell and ends on the bottom cell,
+					// The route starts one row below the bottom cell and ends on the bottom cell,
 					// so the new butterfly animates into place.
-					CellHolder columnUpperCellHolder = columnBottomCellHolder;
-					columnUpperCellHolder.rc.row++;
-					elementRouteMap.addRoutePoint (element, columnUpperCellHolder);
+					CellHolder columnBelowCellHolder = columnBottomCellHolder;
+					columnBelowCellHolder.rc.row++;
+					elementRouteMap.addRoutePoint (element, columnBelowCellHolder);
 					elementRouteMap.addRoutePoint (element, columnBottomCellHolder);
 				}
 			}

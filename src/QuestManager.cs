@@ -197,7 +197,7 @@ public class QuestManager
     /// active. Otherwise the type is drawn evenly from COLLECT_ELEMENTS, plus BIT_HUNTER and
     /// USE_BOOSTER when they are allowed.
     /// </summary>
-    private QuestAbstract.QuestTypes GetIndexOfQuest(bool hasReachLevelQuestAlready,
+    private QuestAbstract.QuestTypes PickQuestType(bool hasReachLevelQuestAlready,
                                                      bool hasBitTheHunterQuestAlready,
                                                      bool hasBeatHardLevelQuestAlready,
                                                      bool hasBoosterUseQuestAlready)
@@ -273,7 +273,7 @@ public class QuestManager
                 hasBoosterUseQuestAlready = true;
             }
         }
-        AddSpecificQuest(GetIndexOfQuest(hasReachLevelQuestAlready,
+        AddSpecificQuest(PickQuestType(hasReachLevelQuestAlready,
                                          hasBitTheHunterQuestAlready,
                                          hasBeatHardLevelQuestAlready,
                                          hasBoosterUseQuestAlready));

@@ -610,9 +610,9 @@ public class SettingsView : PopupView, ObserverInterface
     public void OnSupportButtonClicked()
     {
         // The email subject combines the user ID with the version text.
-        string url = "id" + statsManager.getUIDView() + "v1.7.0";
+        string subject = "id" + statsManager.getUIDView() + "v1.7.0";
 
-        Application.OpenURL("mailto:support@studio.example?subject=" + url);
+        Application.OpenURL("mailto:support@studio.example?subject=" + subject);
 
     }
 

@@ -72,10 +72,10 @@ public class StatsManager
         // and then caps it at 20 characters.
         os = os.Replace(" ", string.Empty);
         os = os.Replace("/", string.Empty);
-        var xx = os.IndexOf("(");
-        if (xx > 0)
+        var parenIndex = os.IndexOf("(");
+        if (parenIndex > 0)
         {
-            os = os.Substring(0, xx);
+            os = os.Substring(0, parenIndex);
         }
         if (os.Length > 20)
         {
@@ -389,22 +389,22 @@ public class StatsManager
     /// </summary>
     private string getABT()
     {
-        string index = string.Empty;
+        string group = string.Empty;
         if (PlayerPrefs.HasKey("ABTestGroup"))
         {
-            index = PlayerPrefs.GetString("ABTestGroup");
+            group = PlayerPrefs.GetString("ABTestGroup");
         }
         else
         {
 
-            index = "A";
+            group = "A";
             if (UnityEngine.Random.Range(0, 2) == 1)
             {
-                index = "B";
+                group = "B";
             }
-            PlayerPrefs.SetString("ABTestGroup", index);
+            PlayerPrefs.SetString("ABTestGroup", group);
         }
-        return index;
+        return group;
     }
 
     /// <summary>
