@@ -125,8 +125,7 @@ public class DataCollectingView : MonoBehaviour
                 break;
             }
 
-            float t = Time.time - startedTime;
-            img.color = new Color(0, 0, 0, ((0.25f - t) / 0.25f) * fShroudStartingOpacity);
+            img.color = new Color(0, 0, 0, ((0.25f - delta) / 0.25f) * fShroudStartingOpacity);
 
             yield return new WaitForEndOfFrame();
         }

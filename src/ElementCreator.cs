@@ -203,8 +203,7 @@ public sealed class ElementCreator
     /// </summary>
     public List<ElementColor> GetAvaialableColors()
     {
-        List<ElementColor> avaialableColors = new List<ElementColor>(availableColors);
-        return avaialableColors;
+        return new List<ElementColor>(availableColors);
     }
 
     /// <summary>

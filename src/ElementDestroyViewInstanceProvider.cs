@@ -17,9 +17,7 @@ internal class ElementDestroyViewInstanceProvider : IInstanceProvider
 
 	public T GetInstance<T>()
 	{
-		object instance = GetInstance(typeof(T));
-		T item = (T)instance;
-		return item;
+		return (T)GetInstance(typeof(T));
 	}
 
 	public object GetInstance(System.Type key)

@@ -49,8 +49,7 @@ public class ElementPool : Pool
             int instancesToAdd = (int) value;
             for (int i = 0; i < instancesToAdd; i++)
             {
-                object temp = instanceProvider.GetInstance(poolType);
-                base.Add(temp);
+                base.Add(instanceProvider.GetInstance(poolType));
             }
         }
         else
@@ -75,9 +74,7 @@ internal class ElementInstanceProvider : IInstanceProvider
 
     public T GetInstance<T>()
     {
-        var tempInstance = GetInstance(typeof (T));
-        var yourInstance = (T) tempInstance;
-        return yourInstance;
+        return (T) GetInstance(typeof (T));
     }
 
     /// <summary>

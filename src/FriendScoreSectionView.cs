@@ -29,7 +29,7 @@ public class FriendScoreSectionView : View {
 		TextAsset ta = Open(strPath);
 		if (ta != null)
 		{
-			string[] strNumbers = ta.text.ToString().Split(',');
+			string[] strNumbers = ta.text.Split(',');
 			for (int i = 0; i < strNumbers.Length; ++i)
 			{
 				int score = int.Parse(strNumbers[i]);
@@ -77,7 +77,7 @@ public class FriendScoreSectionView : View {
 		TextAsset ta = Open(strPath);
 		if (ta != null)
 		{
-			string[] strNumbers = ta.text.ToString().Split(',');
+			string[] strNumbers = ta.text.Split(',');
 			for (int i = 0; i < strNumbers.Length; ++i)
 			{
 				int score = int.Parse(strNumbers[i]);
@@ -121,7 +121,7 @@ public class FriendScoreSectionView : View {
 	void AddFriend(string name, Sprite avatar, int score, bool isSelf = false)
 	{
 		GameObject prefab = Resources.Load(Path.Combine("prefab", "level-score-friend")) as GameObject;
-		FriendScoreView friendScoreView = (Instantiate(prefab, gContent.transform) as GameObject).GetComponent<FriendScoreView>();
+		FriendScoreView friendScoreView = Instantiate(prefab, gContent.transform).GetComponent<FriendScoreView>();
 		friendScoreView.isSelf = isSelf;
 		friendScoreView.SetScore(Mathf.Max(score, 0));
 		friendScoreView.SetAvatar(avatar);

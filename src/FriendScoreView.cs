@@ -40,7 +40,7 @@ public class FriendScoreView : MonoBehaviour {
 	
 	public void SetName(string friendName)
 	{
-		txtName.text = friendName.ToString();
+		txtName.text = friendName;
 		if (isSelf)
 		{
 			// Enable player's avatar frame

@@ -52,8 +52,7 @@ public sealed class HandBoosterAssetListView : View
 		{
 			GameObject instance = UnityEngine.Object.Instantiate(prefab);
 			handBoosterAssetMap[target] = instance;
-			IEnumerator itemInitializer = initItem(instance, target, amount);
-			StartCoroutine(itemInitializer);
+			StartCoroutine(initItem(instance, target, amount));
 		}
 	}
 

@@ -564,10 +564,9 @@ public class LevelCSVConfigService : ILevelConfigService
         if (gridLayout != null)
         {
             var cellIndex = LevelConfig.getLayoutCellIndex(rc, grid.RowCount, grid.ColumnCount);
-            var cellArrayIndex = cellIndex;
-            if (cellArrayIndex >= 0 && cellArrayIndex < gridLayout.Count)
+            if (cellIndex >= 0 && cellIndex < gridLayout.Count)
             {
-                var descriptorDataRowItem = gridLayout[cellArrayIndex];
+                var descriptorDataRowItem = gridLayout[cellIndex];
                 cellDescriptors = descriptorDataRowItem.Value;
             }
 

@@ -144,7 +144,7 @@ public sealed class LevelConfig
         {
             // JsonUtility leaves fields missing from the JSON at their defaults: null strings,
             // zero ints, and a null dropDowns array.
-            LevelRawData levelDataRaw = UnityEngine.JsonUtility.FromJson<LevelRawData>(asset.text.ToString());
+            LevelRawData levelDataRaw = UnityEngine.JsonUtility.FromJson<LevelRawData>(asset.text);
             read(levelDataRaw);
             levelLayout = levelDataRaw.layout;
 

@@ -28,7 +28,7 @@ public class MakeBotScore : MonoBehaviour {
     // Walks levels upward from LEVEL_1 until a level file fails to load, so a gap in the numbering
     // ends the run.
     while ((levelData = Open((levelDataPath = Path.Combine("Data/Levels", level.ToString())))) != null) {
-      LevelRawData data = JsonUtility.FromJson<LevelRawData>(levelData.text.ToString());
+      LevelRawData data = JsonUtility.FromJson<LevelRawData>(levelData.text);
 
       star3  = data.thirdStar;
 

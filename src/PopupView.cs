@@ -313,10 +313,9 @@ public abstract class PopupView : View
 			}
 			else
 			{
-				float t = Time.time - startedTime;
 				// Fades from the starting opacity down toward zero over 0.25 s. The last frame may
 				// stop slightly above zero.
-				image.color = new Color(0, 0, 0, (0.25f - t ) * 4 * fShroudStartingOpacity);
+				image.color = new Color(0, 0, 0, (0.25f - delta) * 4 * fShroudStartingOpacity);
 				yield return new WaitForEndOfFrame();
 			}
 		}

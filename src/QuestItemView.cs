@@ -102,7 +102,7 @@ public class QuestItemView : View
             imgQuestIconAux.gameObject.SetActive(true);
             // The color value is used one-based, so color 1 maps to sprSimpleElements[0]. A color
             // of 0 gives index -1 and throws.
-            imgQuestIconAux.sprite = sprSimpleElements[(int)elementDescriptor.color - 1];
+            imgQuestIconAux.sprite = sprSimpleElements[elementDescriptor.color - 1];
         }
         else if (questType == QuestAbstract.QuestTypes.USE_BOOSTER)
         {
