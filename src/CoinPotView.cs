@@ -72,7 +72,7 @@ public class CoinPotView : PopupView, ObserverInterface
         
         // Starts fully off the left edge of the canvas, with a 50-unit margin, and sits slightly
         // in front of each popup already open.
-        this.transform.localPosition = new Vector3(-canvasW * 0.5f - (w + 50) * scale * 0.5f, 0, -5 - popups.Count * 0.1f);
+        this.transform.localPosition = new Vector3(-canvasW * 0.5f - (w + 50) * scale * 0.5f, 0, ViewConstant.POPUP_DEPTH - popups.Count * 0.1f);
 
         // Load must run before OnTimeUpdated so the rainbow snaps to its angle instead of tweening
         // in from a stale rotation.

@@ -14,7 +14,7 @@ public sealed class ElementCactus : ElementSpreadableAbstract {
 	[Inject(ElementType.CACTUS)]
 	public override MechanicSpreadableAbstract mechanic { get; set; }
 
-    public ElementCactus() : base (ElementType.CACTUS, 1, MAX_FLOWER_SPREADS) {
+    public ElementCactus() : base (ElementType.CACTUS, MAX_CHARGE, MAX_FLOWER_SPREADS) {
         flowerColor = ElementCactusFlower.Kind.NONE;
     }
 

@@ -45,7 +45,7 @@ public sealed class ElementDrumView : ElementViewAbstract
 		gNote.transform.localScale = Vector3.zero;
 		Sequence s = DOTween.Sequence();
 		s.Append(gNote.transform.DOMoveY(gNote.transform.position.y + 0.5f, 0.5f)).Join(gNote.transform.DOScale(Vector3.one, 0.25f).SetEase(Ease.OutBack)).AppendCallback(()=>{
-			StartCoroutine(FlyToObjectAfterBeingCollected(gNote, goalView, goalData, BezierType.QUADRATIC, 0.65f, ()=>{
+			StartCoroutine(FlyToObjectAfterBeingCollected(gNote, goalView, goalData, BezierType.QUADRATIC, ViewConstant.DJEMBE_DRUM_NOTE_FLY_TO_GOAL_DURATION, ()=>{
 				Destroy(gNote);
 			}));
 			// The action is reported finished as soon as the note starts flying, not when it

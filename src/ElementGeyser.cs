@@ -16,7 +16,7 @@ public sealed class ElementGeyser : ElementSpreadableAbstract
 	public const byte MAX_SPREADS = CHARGE.DEFAULT;
 
 	public ElementGeyser()
-		: base(ElementType.GEYSER, 2, 2)
+		: base(ElementType.GEYSER, CHARGE.MAX, MAX_SPREADS)
 	{
 	}
 

@@ -58,7 +58,7 @@ public sealed class ElementSwapHint
 
     private IEnumerator CoroutineRunning()
     {
-        yield return new WaitForSeconds(7);
+        yield return new WaitForSeconds(ViewConstant.SWAP_HINT_DELAY);
 
         // create tween
         hintTween = DOTween.Sequence();
@@ -73,7 +73,7 @@ public sealed class ElementSwapHint
             }
         }
         // play tween
-        hintTween.SetLoops(-1).AppendInterval(4f).OnKill(() => hintTween = null).Play();
+        hintTween.SetLoops(-1).AppendInterval(ViewConstant.SWAP_HINT_INTERVAL).OnKill(() => hintTween = null).Play();
     }
 
     /// <summary>

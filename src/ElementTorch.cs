@@ -51,7 +51,7 @@ public sealed class ElementTorch : ElementChargeableAbstract
 		bool resisted = true;
 
 		// Once lit (charge 0) the torch always resists and its mechanic is not retained again.
-		if (GetCharge () > 0) {
+		if (GetCharge () > LIT_CHARGE) {
 			resisted = base.resist (activator);
 			mechanic.retain ();
 		}

@@ -15,7 +15,7 @@ public sealed class ElementTorchView : ElementViewAbstract
     {
         if (skin != null && elementData.charge >= 0)
         {
-            if (elementData.charge == 0)
+            if (elementData.charge == ElementTorch.LIT_CHARGE)
             {
                 for (int i = 0; i < psFlames.Length; i++)
                 {

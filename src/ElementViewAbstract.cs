@@ -226,7 +226,7 @@ public abstract class ElementViewAbstract : MatchGameViewAbstract
     {
         if (!isWaterTrack)
         {
-            sequence.Append(transform.DOPunchPosition(ViewConstant.JUMP_PUNCH, 0.2f, 1, 0, false));
+            sequence.Append(transform.DOPunchPosition(ViewConstant.JUMP_PUNCH, ViewConstant.JUMP_DURATION, 1, 0, false));
         }
     }
 
@@ -338,7 +338,7 @@ public abstract class ElementViewAbstract : MatchGameViewAbstract
         if (targetIsHunter) bezierType = BezierType.QUADRATIC;
         // A hunter target always uses the quadratic curve. A duration of 0 means the default: 1.3
         // seconds for cubic, 0.5 seconds for quadratic.
-        if (duration == 0) duration = bezierType == BezierType.CUBIC ? 1.3f : 0.5f;
+        if (duration == 0) duration = bezierType == BezierType.CUBIC ? ViewConstant.ELEMENT_FLY_TO_GOAL_CUBIC_DURATION : ViewConstant.ELEMENT_FLY_TO_GOAL_DURATION;
 
         var startPos = gFlying.transform.position;
 
@@ -477,7 +477,7 @@ public abstract class ElementViewAbstract : MatchGameViewAbstract
             var punchUpVibrato = 1;
 
             var punchDownValue = new Vector2(0.1f, 0.1f);
-            var punchDownTime = 0.7f - punchUpTime;
+            var punchDownTime = ViewConstant.ELEMENT_TOUCHED_ANIMATION_DURATION - punchUpTime;
             var punchDownVibrato = 7;
 
             touchTween = DOTween.Sequence()
@@ -504,8 +504,8 @@ public abstract class ElementViewAbstract : MatchGameViewAbstract
     {
         // The hint punches three times. Its first update kills any running touch tween, so the two
         // scale effects never overlap.
-        hintTween = transform.DOPunchScale(ViewConstant.ELEMENT_SCALE_PUNCH, 0.3f, 1, 1f)
-            .SetLoops(3)
+        hintTween = transform.DOPunchScale(ViewConstant.ELEMENT_SCALE_PUNCH, ViewConstant.SWAP_HINT_DURATION, 1, 1f)
+            .SetLoops(ViewConstant.SWAP_HINT_LOOPS)
             .OnUpdate(OnHintUpdate)
             .OnComplete(OnHintComplete)
             .OnKill(OnHintKill);

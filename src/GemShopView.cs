@@ -26,7 +26,7 @@ public sealed class GemShopView : PopupView
         float widthCanvasRectTransform = canvasRectTransform.rect.width;
         // Starts half a canvas plus half its own scaled width, with a 50 margin, to the right of
         // centre; z moves nearer for every open popup so it stacks on top.
-        transform.localPosition = new Vector3(widthCanvasRectTransform * 0.5f + (width + 50) * scale * 0.5f, 0, -5.0f - popups.Count * 0.1f);
+        transform.localPosition = new Vector3(widthCanvasRectTransform * 0.5f + (width + 50) * scale * 0.5f, 0, ViewConstant.POPUP_DEPTH - popups.Count * 0.1f);
 
         StartCoroutine(SlideIn());
     }
@@ -86,7 +86,7 @@ public sealed class GemShopView : PopupView
         // Scales so the shop's height fills the canvas height.
         scale = heightCanvasRectTransForm * 1.0f / height;
         transform.localScale = Vector3.one * scale;
-        transform.localPosition = new Vector3(0, 100, -5.0f);
+        transform.localPosition = new Vector3(0, 100, ViewConstant.POPUP_DEPTH);
     }
 
     public void OnShowMoreButtonClicked()

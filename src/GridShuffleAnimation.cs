@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// its new holder.
 /// </summary>
 public sealed class GridShuffleAnimation {
-    private const float TWEEN_DURATION = 0.50f;
+    private const float TWEEN_DURATION = ViewConstant.GRID_SHUFFLE_ANIMATION_DURATION;
 
     private GridView gridView;
 

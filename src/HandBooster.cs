@@ -33,7 +33,7 @@ public abstract class HandBoosterAbstract : IHandBooster, IBoostable
         && !(activator is ElementColorFlower)
         && !(activator is ElementBeeHoney)
         && !(activator is ElementJelly)
-        && !(activator is ElementTorch && (activator as ElementTorch).GetCharge () == 0);
+        && !(activator is ElementTorch && (activator as ElementTorch).GetCharge () == ElementTorch.LIT_CHARGE);
     }
 
     public bool activate (object activator = null, CellRC? rc = null)

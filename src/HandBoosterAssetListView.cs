@@ -12,7 +12,7 @@ using UnityEngine.UI;
 /// </summary>
 public sealed class HandBoosterAssetListView : View
 {
-	private const int HAND_BOOSTER_COUNT = 4;
+	private const int HAND_BOOSTER_COUNT = ViewConstant.HAND_BOOSTER_COUNT;
 
 	[Serializable]
 	private struct HandBoosterSprites

@@ -67,7 +67,7 @@ public class IslandMapView : View, ObserverInterface
 			// coin, placed for the first uncollected quest entry that matches its level.
 			if (player.coinQuest.status != CoinQuestStatus.REWARDED 
 				&& player.coinQuest.status != CoinQuestStatus.NOT_PARTICIPATED 
-				&& player.GetScoreList().Count >= 10)
+				&& player.GetScoreList().Count >= ViewConstant.COIN_QUEST_SHOW_LEVEL)
 			{
 				for (int i = 0; i < player.coinQuest.levels.Count; ++i)
 				{
@@ -163,7 +163,7 @@ public class IslandMapView : View, ObserverInterface
 				if ((LevelNumber)levelIcon.levelNumber == player.LevelNumber)
 				{
 					DOTween.Sequence()
-					.Append(mapCamera.transform.DOMove(new Vector3(pos.x, pos.y + Camera.main.orthographicSize * 0.15f, -10f), 1f).SetEase(Ease.InOutSine));
+					.Append(mapCamera.transform.DOMove(new Vector3(pos.x, pos.y + Camera.main.orthographicSize * 0.15f, ViewConstant.MAP_CAMERA_Z_DEPTH), 1f).SetEase(Ease.InOutSine));
 
 					// The canvas is tweened separately, keeping its own z, so that it tracks the
 					// camera during the move.
@@ -210,7 +210,7 @@ public class IslandMapView : View, ObserverInterface
 							mapCamera.SetPosition(
 								new Vector3(levelIcon.transform.position.x,
 											levelIcon.transform.position.y + Camera.main.orthographicSize * 0.15f,
-											-10f));
+											ViewConstant.MAP_CAMERA_Z_DEPTH));
 							mapCamera.om.CameraPositionChanged(mapCamera.transform.position);
 							mapCamera.cameraCenterPos = Content.transform.position;
 						}
@@ -259,16 +259,16 @@ public class IslandMapView : View, ObserverInterface
 
 
 			DOTween.Sequence()
-				.Append(mapCamera.transform.DOMove(new Vector3(lLevelIconNext[0].transform.position.x, lLevelIconNext[0].transform.position.y + Camera.main.orthographicSize * 0.15f, -10f), speed).SetEase(easetween))
-				.Append(mapCamera.transform.DOMove(new Vector3(lLevelIconNext[1].transform.position.x, lLevelIconNext[1].transform.position.y + Camera.main.orthographicSize * 0.15f, -10f), speed).SetEase(easetween))
-				.Append(mapCamera.transform.DOMove(new Vector3(lLevelIconNext[2].transform.position.x, lLevelIconNext[2].transform.position.y + Camera.main.orthographicSize * 0.15f, -10f), speed).SetEase(easetween))
-				.Append(mapCamera.transform.DOMove(new Vector3(lLevelIconNext[3].transform.position.x, lLevelIconNext[3].transform.position.y + Camera.main.orthographicSize * 0.15f, -10f), speed).SetEase(easetween))
-				.Append(mapCamera.transform.DOMove(new Vector3(lLevelIconNext[4].transform.position.x, lLevelIconNext[4].transform.position.y + Camera.main.orthographicSize * 0.15f, -10f), speed).SetEase(easetween))
-				.Append(mapCamera.transform.DOMove(new Vector3(lLevelIconNext[5].transform.position.x, lLevelIconNext[5].transform.position.y + Camera.main.orthographicSize * 0.15f, -10f), speed).SetEase(easetween))
-				.Append(mapCamera.transform.DOMove(new Vector3(lLevelIconNext[6].transform.position.x, lLevelIconNext[6].transform.position.y + Camera.main.orthographicSize * 0.15f, -10f), speed).SetEase(easetween))
-				.Append(mapCamera.transform.DOMove(new Vector3(lLevelIconNext[7].transform.position.x, lLevelIconNext[7].transform.position.y + Camera.main.orthographicSize * 0.15f, -10f), speed).SetEase(easetween))
-				.Append(mapCamera.transform.DOMove(new Vector3(lLevelIconNext[8].transform.position.x, lLevelIconNext[8].transform.position.y + Camera.main.orthographicSize * 0.15f, -10f), speed).SetEase(easetween))
-				.Append(mapCamera.transform.DOMove(new Vector3(levelIconList[0].transform.position.x, levelIconList[0].transform.position.y + Camera.main.orthographicSize * 0.15f, -10f), 1f).SetEase(Ease.InOutSine));
+				.Append(mapCamera.transform.DOMove(new Vector3(lLevelIconNext[0].transform.position.x, lLevelIconNext[0].transform.position.y + Camera.main.orthographicSize * 0.15f, ViewConstant.MAP_CAMERA_Z_DEPTH), speed).SetEase(easetween))
+				.Append(mapCamera.transform.DOMove(new Vector3(lLevelIconNext[1].transform.position.x, lLevelIconNext[1].transform.position.y + Camera.main.orthographicSize * 0.15f, ViewConstant.MAP_CAMERA_Z_DEPTH), speed).SetEase(easetween))
+				.Append(mapCamera.transform.DOMove(new Vector3(lLevelIconNext[2].transform.position.x, lLevelIconNext[2].transform.position.y + Camera.main.orthographicSize * 0.15f, ViewConstant.MAP_CAMERA_Z_DEPTH), speed).SetEase(easetween))
+				.Append(mapCamera.transform.DOMove(new Vector3(lLevelIconNext[3].transform.position.x, lLevelIconNext[3].transform.position.y + Camera.main.orthographicSize * 0.15f, ViewConstant.MAP_CAMERA_Z_DEPTH), speed).SetEase(easetween))
+				.Append(mapCamera.transform.DOMove(new Vector3(lLevelIconNext[4].transform.position.x, lLevelIconNext[4].transform.position.y + Camera.main.orthographicSize * 0.15f, ViewConstant.MAP_CAMERA_Z_DEPTH), speed).SetEase(easetween))
+				.Append(mapCamera.transform.DOMove(new Vector3(lLevelIconNext[5].transform.position.x, lLevelIconNext[5].transform.position.y + Camera.main.orthographicSize * 0.15f, ViewConstant.MAP_CAMERA_Z_DEPTH), speed).SetEase(easetween))
+				.Append(mapCamera.transform.DOMove(new Vector3(lLevelIconNext[6].transform.position.x, lLevelIconNext[6].transform.position.y + Camera.main.orthographicSize * 0.15f, ViewConstant.MAP_CAMERA_Z_DEPTH), speed).SetEase(easetween))
+				.Append(mapCamera.transform.DOMove(new Vector3(lLevelIconNext[7].transform.position.x, lLevelIconNext[7].transform.position.y + Camera.main.orthographicSize * 0.15f, ViewConstant.MAP_CAMERA_Z_DEPTH), speed).SetEase(easetween))
+				.Append(mapCamera.transform.DOMove(new Vector3(lLevelIconNext[8].transform.position.x, lLevelIconNext[8].transform.position.y + Camera.main.orthographicSize * 0.15f, ViewConstant.MAP_CAMERA_Z_DEPTH), speed).SetEase(easetween))
+				.Append(mapCamera.transform.DOMove(new Vector3(levelIconList[0].transform.position.x, levelIconList[0].transform.position.y + Camera.main.orthographicSize * 0.15f, ViewConstant.MAP_CAMERA_Z_DEPTH), 1f).SetEase(Ease.InOutSine));
 
 			DOTween.Sequence()
 				.Append(mapCamera.canvas.transform.DOMove(new Vector3(lLevelIconNext[0].transform.position.x
@@ -343,17 +343,17 @@ public class IslandMapView : View, ObserverInterface
 				});
 
 			DOTween.Sequence()
-				.Append(mapCamera.transform.DOMove(new Vector3(lLevelIconNext[0].transform.position.x, lLevelIconNext[0].transform.position.y + Camera.main.orthographicSize * 0.15f, -10f), speed).SetEase(easetween))
-				.Append(mapCamera.transform.DOMove(new Vector3(lLevelIconNext[1].transform.position.x, lLevelIconNext[1].transform.position.y + Camera.main.orthographicSize * 0.15f, -10f), speed).SetEase(easetween))
-				.Append(mapCamera.transform.DOMove(new Vector3(lLevelIconNext[2].transform.position.x, lLevelIconNext[2].transform.position.y + Camera.main.orthographicSize * 0.15f, -10f), speed).SetEase(easetween))
-				.Append(mapCamera.transform.DOMove(new Vector3(lLevelIconNext[3].transform.position.x, lLevelIconNext[3].transform.position.y + Camera.main.orthographicSize * 0.15f, -10f), speed).SetEase(easetween))
-				.Append(mapCamera.transform.DOMove(new Vector3(lLevelIconNext[4].transform.position.x, lLevelIconNext[4].transform.position.y + Camera.main.orthographicSize * 0.15f, -10f), speed).SetEase(easetween))
+				.Append(mapCamera.transform.DOMove(new Vector3(lLevelIconNext[0].transform.position.x, lLevelIconNext[0].transform.position.y + Camera.main.orthographicSize * 0.15f, ViewConstant.MAP_CAMERA_Z_DEPTH), speed).SetEase(easetween))
+				.Append(mapCamera.transform.DOMove(new Vector3(lLevelIconNext[1].transform.position.x, lLevelIconNext[1].transform.position.y + Camera.main.orthographicSize * 0.15f, ViewConstant.MAP_CAMERA_Z_DEPTH), speed).SetEase(easetween))
+				.Append(mapCamera.transform.DOMove(new Vector3(lLevelIconNext[2].transform.position.x, lLevelIconNext[2].transform.position.y + Camera.main.orthographicSize * 0.15f, ViewConstant.MAP_CAMERA_Z_DEPTH), speed).SetEase(easetween))
+				.Append(mapCamera.transform.DOMove(new Vector3(lLevelIconNext[3].transform.position.x, lLevelIconNext[3].transform.position.y + Camera.main.orthographicSize * 0.15f, ViewConstant.MAP_CAMERA_Z_DEPTH), speed).SetEase(easetween))
+				.Append(mapCamera.transform.DOMove(new Vector3(lLevelIconNext[4].transform.position.x, lLevelIconNext[4].transform.position.y + Camera.main.orthographicSize * 0.15f, ViewConstant.MAP_CAMERA_Z_DEPTH), speed).SetEase(easetween))
 				.AppendCallback(() => {
 					// After the hops the camera waits 1 s, then moves back to icon index 9 over 1
 					// s; the canvas sequence below does the same so both arrive together.
 					DOTween.Sequence()
 						.SetDelay(1f)
-						.Append(mapCamera.transform.DOMove(new Vector3(levelIconList[9].transform.position.x, levelIconList[9].transform.position.y + Camera.main.orthographicSize * 0.15f, -10f), 1f).SetEase(Ease.InOutSine));
+						.Append(mapCamera.transform.DOMove(new Vector3(levelIconList[9].transform.position.x, levelIconList[9].transform.position.y + Camera.main.orthographicSize * 0.15f, ViewConstant.MAP_CAMERA_Z_DEPTH), 1f).SetEase(Ease.InOutSine));
 				});
 
 			DOTween.Sequence()
@@ -421,8 +421,8 @@ public class IslandMapView : View, ObserverInterface
 						mapCamera.cameraCenterPos = Content.transform.position;
 						// Auto-focus resets the zoom to 7.68 before clamping, so the clamp is
 						// computed at that size.
-						mapCamera.SetSize(7.68f);
-						mapCamera.SetPositionWithClamping(new Vector3(levelIcon.transform.position.x, levelIcon.transform.position.y + Camera.main.orthographicSize * 0.15f, -10f));
+						mapCamera.SetSize(ViewConstant.MAP_CAMERA_MIN_SIZE);
+						mapCamera.SetPositionWithClamping(new Vector3(levelIcon.transform.position.x, levelIcon.transform.position.y + Camera.main.orthographicSize * 0.15f, ViewConstant.MAP_CAMERA_Z_DEPTH));
 						mapCamera.om.CameraPositionChanged(mapCamera.transform.position);
 					}
 					break;
@@ -441,7 +441,7 @@ public class IslandMapView : View, ObserverInterface
 				Vector3 pos = levelIcon.transform.position;
 				if ((LevelNumber)levelIcon.levelNumber == levelNumber)
 				{
-					mapCamera.SetPositionWithClamping(new Vector3(pos.x, pos.y + Camera.main.orthographicSize * 0.15f, -10f));
+					mapCamera.SetPositionWithClamping(new Vector3(pos.x, pos.y + Camera.main.orthographicSize * 0.15f, ViewConstant.MAP_CAMERA_Z_DEPTH));
 					break;
 				}
 			}
@@ -474,7 +474,7 @@ public class IslandMapView : View, ObserverInterface
 					BlockInput();
 					
 					DOTween.Sequence()
-						.Append(mapCamera.transform.DOMove(new Vector3(levelIconPos.x, levelIconPos.y + Camera.main.orthographicSize * 0.15f, -10f), 1f).SetEase(Ease.InOutSine));
+						.Append(mapCamera.transform.DOMove(new Vector3(levelIconPos.x, levelIconPos.y + Camera.main.orthographicSize * 0.15f, ViewConstant.MAP_CAMERA_Z_DEPTH), 1f).SetEase(Ease.InOutSine));
 					
 					DOTween.Sequence()
 						.Append(mapCamera.canvas.transform.DOMove(new Vector3(levelIconPos.x
@@ -485,7 +485,7 @@ public class IslandMapView : View, ObserverInterface
 							{
 								// Invoke looks the method up by name, so renaming ShowLevelDetail
 								// silently breaks this call.
-								Invoke("ShowLevelDetail", 0.5f);
+								Invoke("ShowLevelDetail", ViewConstant.LEVEL_DETAIL_AUTO_POPUP_DELAY);
 							}
 							else if (levelIcon.LevelNumber == LevelNumber.Level02)
 							{
@@ -532,7 +532,7 @@ public class IslandMapView : View, ObserverInterface
         // Each island is laid out 80 world units to the right of the previous one, so map 1 sits
         // at x = 0, map 2 at x = 80, map 3 at x = 160. The camera's per-map bounds depend on this
         // spacing.
-        Content.transform.position = new Vector3(80 * ((int)player.MapNumber-1), 0);
+        Content.transform.position = new Vector3(ViewConstant.ISLAND_DISTANCE * ((int)player.MapNumber-1), 0);
 		// Level icons must exist before the markers are placed, because both marker methods search
 		// Content for LevelIconView children.
 		CreateLevelIcons();
@@ -547,7 +547,7 @@ public class IslandMapView : View, ObserverInterface
 		mapMenuView.UpdateButtons(player.MapNumber);
 		mapCamera.SetCurrentMapNumber(player.MapNumber);
 		// The turtle appears only on the second island while fewer than 17 levels have scores.
-		if (player.MapNumber == MapNumber.Stage02 && player.GetScoreList().Count < 17)
+		if (player.MapNumber == MapNumber.Stage02 && player.GetScoreList().Count < ViewConstant.TURTLE_HELP_LEVEL)
 		{
 			mapTurtle = GameObject.Instantiate(Resources.Load<GameObject>("prefab/level-map/map-turtle"), Content.transform).GetComponent<MapTurtle>();
 			mapTurtle.transform.localScale = Vector3.one*0.1f;

@@ -9,7 +9,7 @@ public sealed class LetsGoCoinQuestCommand
     public void Execute()
     {
         // Stays 0 when every coin-quest level is already collected.
-        LevelNumber nextQuestLevel = (LevelNumber)0;
+        LevelNumber nextQuestLevel = LevelNumber.NONE;
 
         for (int i = 0; i < player.coinQuest.collects.Count; i++)
         {

@@ -113,7 +113,7 @@ public class LevelDetailView : PopupView, ObserverInterface
         });
 
         // Boosters stay locked until the player has at least ten scores.
-        if (player.GetScoreList().Count < 10)
+        if (player.GetScoreList().Count < ViewConstant.PRE_LEVEL_BOOSTER_UNLOCK_LEVEL)
         {
             for(int i = 0; i < this.boosterButtonViews.Length; i++)
             {

@@ -22,7 +22,7 @@ public sealed class LevelIconView : View, ObserverInterface
 		this.LevelNumber = (LevelNumber)levelNumber;
 		levelIconChildView.SetLevelNumberText(levelNumber.ToString());
 		levelIconChildView.levelIconView = this;
-        if (difficulty > 0)
+        if (difficulty > LevelDifficulty.NORMAL)
         {
             levelIconChildView.UpdateToHardLevelSprites();
         }

@@ -267,7 +267,7 @@ public sealed class LevelSetupCommand : MatchGameCommand
                 {
                     new Vector2(goalPos.x, goalPos.y),
                 })
-                    .SetHoleSize(160f)
+                    .SetHoleSize(ViewConstant.TUTORIAL_HOLE_SIZE_BASKET)
                     .SetHintPos(new Vector3(0f, -70f))
                     .SetHintText("Nice! Let's collect 9 more sea stars!")
                     .SetButtonText("OK");
@@ -367,7 +367,7 @@ public sealed class LevelSetupCommand : MatchGameCommand
                     viewInterface.getElement(grid.getElement(7, 3).Token).transform.localPosition * ViewConstant.GRID_SCALE,
                     new Vector2(fixedPos.x,fixedPos.y),
                 })
-                    .SetHoleSize(80f)
+                    .SetHoleSize(ViewConstant.TUTORIAL_HOLE_SIZE_BOOSTER)
                     .SetArrowPos(fixedPos)
                     .SetHintText("My fox friend is perfect at pouncing on a single shell!")
                     .SetTutorialActionType(TutorialActionType.TAP_BOOSTER)
@@ -415,7 +415,7 @@ public sealed class LevelSetupCommand : MatchGameCommand
                 {
                     new Vector2(fixedPos.x,fixedPos.y),
                 })
-                    .SetHoleSize(80f)
+                    .SetHoleSize(ViewConstant.TUTORIAL_HOLE_SIZE_BOOSTER)
                     .SetHintPos(new Vector3(0f, -80f))
                     .SetArrowPos(fixedPos)
                     .SetHintText("My bird buddy is great at swooping through rows of shells.")
@@ -521,7 +521,7 @@ public sealed class LevelSetupCommand : MatchGameCommand
                 {
                     new Vector2(fixedPos.x,fixedPos.y)
                 })
-                    .SetHoleSize(80f)
+                    .SetHoleSize(ViewConstant.TUTORIAL_HOLE_SIZE_BOOSTER)
                     .SetHintPos(new Vector3(0f, -80f))
                     .SetArrowPos(fixedPos)
                     .SetHintText("My octopus pal can smash an entire column of shells!")

@@ -49,7 +49,7 @@ public class MapCamera : MainCamera {
 		Vector3 startedPos = transform.position;
 		// The midpoint between the previous island and the new one at 80 units apart, e.g. maps 1
 		// and 2 give x = 40.
-		Vector3 targetPos = new Vector3(40.0f * ((int)player.PrevMapNumber + (int)player.MapNumber - 2), 0.0f, -10.0f);
+		Vector3 targetPos = new Vector3(40.0f * ((int)player.PrevMapNumber + (int)player.MapNumber - 2), 0.0f, ViewConstant.MAP_CAMERA_Z_DEPTH);
 		float startedCameraSize = Camera.main.orthographicSize;
 		cm.transform.position = targetPos;
 		while (true)
@@ -60,7 +60,7 @@ public class MapCamera : MainCamera {
 				t = duration;
 			}
 			SetPosition(Vector3.Lerp(startedPos, targetPos, t / duration));
-			SetSize(Mathf.Lerp(startedCameraSize, 12.8f, t / duration));
+			SetSize(Mathf.Lerp(startedCameraSize, ViewConstant.MAP_CAMERA_MAX_SIZE, t / duration));
 			om.CameraPositionChanged(transform.position);
 			if (t == duration)
 			{
@@ -75,7 +75,7 @@ public class MapCamera : MainCamera {
 		float startedTime = Time.time;
 		Vector3 startedPos = transform.position;
 		// Islands sit 80 units apart on X, so map 3 centres at x = 160.
-		Vector3 targetPos = new Vector3(80.0f * ((int)player.MapNumber - 1), 0.0f, -10.0f);
+		Vector3 targetPos = new Vector3(ViewConstant.ISLAND_DISTANCE * ((int)player.MapNumber - 1), 0.0f, ViewConstant.MAP_CAMERA_Z_DEPTH);
 		cameraCenterPos = targetPos;
 		currentMapNumber = player.MapNumber;
 		float startedCameraSize = Camera.main.orthographicSize;
@@ -99,7 +99,7 @@ public class MapCamera : MainCamera {
 			{
 				// Focuses on the current level's icon, raised by 15% of the view size, zoomed in
 				// to the minimum size.
-				targetPos = ClampMapCamera(new Vector3(levelIconView.transform.position.x, levelIconView.transform.position.y + Camera.main.orthographicSize * 0.15f, -10f));
+				targetPos = ClampMapCamera(new Vector3(levelIconView.transform.position.x, levelIconView.transform.position.y + Camera.main.orthographicSize * 0.15f, ViewConstant.MAP_CAMERA_Z_DEPTH));
 				targetCameraSize = GetCameraMinSize();
 				break;
 			}
@@ -132,22 +132,22 @@ public class MapCamera : MainCamera {
 		// Panning is limited to 7.68 units on each side of the current island's centre.
 		return new Vector3(Mathf.Clamp(vector3.x, cameraCenterPos.x - 7.68f, cameraCenterPos.x + 7.68f),
 			Mathf.Clamp(vector3.y, cameraCenterPos.y - 7.68f, cameraCenterPos.y + 7.68f),
-			-10.0f);
+			ViewConstant.MAP_CAMERA_Z_DEPTH);
 	}
 	
 	// Camera Size
 	float GetCameraMinSize()
 	{
-		return currentMapNumber == MapNumber.Map1 ? 7.68f : 6.144f;
+		return currentMapNumber == MapNumber.Map1 ? ViewConstant.MAP_CAMERA_MIN_SIZE : 6.144f;
 	}
 	float GetCameraRegSize()
 	{
-		return currentMapNumber == MapNumber.Map1 ? 10.24f : 8.192f;
+		return currentMapNumber == MapNumber.Map1 ? ViewConstant.MAP_CAMERA_REG_SIZE : 8.192f;
 	}
 	float GetCameraMaxSize()
 	{
 		// Map 1 uses larger sizes than the other maps.
-		return currentMapNumber == MapNumber.Map1 ? 12.8f : 10.240001f;
+		return currentMapNumber == MapNumber.Map1 ? ViewConstant.MAP_CAMERA_MAX_SIZE : 10.240001f;
 	}
 	
 	void Update()

@@ -169,7 +169,7 @@ public class MapMenuView : View, ObserverInterface
 	{
 		int score = player.GetScoreList().Count;
 		// The quest button appears once at least 5 scores exist.
-		if (player.GetScoreList().Count < 5)
+		if (player.GetScoreList().Count < ViewConstant.LEVEL_QUESTS_UNLOCKS_AFTER)
 		{ // Hide quest button
 			gQuestButton.SetActive(false);
 		}
@@ -546,7 +546,7 @@ public class MapMenuView : View, ObserverInterface
 		// exist. UpdateCoinProgress uses the same rule.
 		if ((player.coinQuest.status != CoinQuestStatus.REWARDED) &&
 			(player.coinQuest.status != CoinQuestStatus.NOT_SET) &&
-			player.GetScoreList().Count >= 10)
+			player.GetScoreList().Count >= ViewConstant.COIN_QUEST_SHOW_LEVEL)
 		{
 			islandMapView.UpdateLevelIcons();
 		}
@@ -554,7 +554,7 @@ public class MapMenuView : View, ObserverInterface
 		CheckBirdOnMap();
 
 		// From 8 scores on, the HUD coin pot button replaces the pot on the map.
-		if (player.GetScoreList().Count >= 8)
+		if (player.GetScoreList().Count >= ViewConstant.COIN_POT_LEVEL)
 		{
 			gCoinPotButton.gameObject.SetActive(true);
 
@@ -648,7 +648,7 @@ public class MapMenuView : View, ObserverInterface
 	{
 		// The meter hides for NOT_SET or REWARDED quests or under 10 scores, so totalQuest is not
 		// checked for zero here.
-		if (player.coinQuest.status == CoinQuestStatus.REWARDED || (player.coinQuest.status == CoinQuestStatus.NOT_SET) || player.GetScoreList().Count < 10)
+		if (player.coinQuest.status == CoinQuestStatus.REWARDED || (player.coinQuest.status == CoinQuestStatus.NOT_SET) || player.GetScoreList().Count < ViewConstant.COIN_QUEST_SHOW_LEVEL)
 		{
 			// Hide meter
 			gCoinProgressMeter.SetActive(false);

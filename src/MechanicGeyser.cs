@@ -6,7 +6,7 @@ public sealed class MechanicGeyser : MechanicSpreadableAbstract
 	{
 	}
 		
-	public IElement CreateGeyser(int spreadQuantity, int charge = 2)
+	public IElement CreateGeyser(int spreadQuantity, int charge = ElementGeyser.CHARGE.DEFAULT)
 	{
 		IElement element = createElement(charge);
 		// The spread quantity is set only when the created element really is an ElementGeyser;

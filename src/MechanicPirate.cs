@@ -79,7 +79,7 @@ public sealed class MechanicPirate : MechanicAbstract
 			spreadCages ();
 		}
 		else if (turnCount == turnFrequency - 1 
-			&& UnityEngine.Random.Range(0, 100) < 50)
+			&& UnityEngine.Random.Range(0, 100) < ViewConstant.HUNTER_LAUGH_RATE)
 		{
 			viewInterface.onHunterAnimate (HunterView.State.LAUGH, null);
 		}

@@ -28,7 +28,7 @@ public sealed class MechanicTorch : MechanicElementAbstract
 		var elementCount = 0;
 		foreach (ElementTorch element in Elements)
 		{
-			if (element != null && grid.ContainsElement (element) && element.GetCharge () == 0)
+			if (element != null && grid.ContainsElement (element) && element.GetCharge () == ElementTorch.LIT_CHARGE)
 			{
 				elementCount++;
 			}

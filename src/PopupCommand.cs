@@ -44,7 +44,7 @@ public class PopupCommand : ObservationSubject
 
 		if (popupView)
 		{
-			popupView.transform.localPosition = new Vector3(popupView.transform.localPosition.x, popupView.transform.localPosition.y, -5f - (float)popups.Count * 0.1f);
+			popupView.transform.localPosition = new Vector3(popupView.transform.localPosition.x, popupView.transform.localPosition.y, ViewConstant.POPUP_DEPTH - popups.Count * 0.1f);
 
 			if (popupView is LevelDetailView)
 			{

@@ -10,7 +10,7 @@ public class PopupDailyRewardCommand : PopupCommand
 	public void Execute(int index)
 	{
 		PurchaseCongratsView purchaseCongratsView = fetchPopup(PopupType.PURCHASE_CONGRATS).GetComponent<PurchaseCongratsView>();
-		purchaseCongratsView.transform.localPosition = new Vector3(purchaseCongratsView.transform.localPosition.x, purchaseCongratsView.transform.localPosition.y, -5f - (float)popups.Count * 0.1f);
+		purchaseCongratsView.transform.localPosition = new Vector3(purchaseCongratsView.transform.localPosition.x, purchaseCongratsView.transform.localPosition.y, ViewConstant.POPUP_DEPTH - popups.Count * 0.1f);
 		string txt = string.Empty;
 
 		if (index == 0)

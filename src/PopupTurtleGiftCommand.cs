@@ -9,7 +9,7 @@ public class PopupTurtleGiftCommand : PopupCommand
 	public void Execute(TweenCallback callBack)
 	{
 		TurtleGiftCongratsView turtleGiftCongratsView = fetchPopup(PopupType.TURTLE_GIFT_CONGRATS).GetComponent<TurtleGiftCongratsView>();
-		turtleGiftCongratsView.transform.localPosition = new Vector3(turtleGiftCongratsView.transform.localPosition.x, turtleGiftCongratsView.transform.localPosition.y, -5f - (float)popups.Count * 0.1f);
+		turtleGiftCongratsView.transform.localPosition = new Vector3(turtleGiftCongratsView.transform.localPosition.x, turtleGiftCongratsView.transform.localPosition.y, ViewConstant.POPUP_DEPTH - popups.Count * 0.1f);
 
 		player.IncreaseBoosterAsset(BoosterType.SUPER_COLOR, 3);
 		databaseManager.SaveSelfData();

@@ -183,7 +183,7 @@ public class QuestManager
         {
             AddSpecificQuest(QuestAbstract.QuestTypes.BIT_HUNTER);
             // The coin pot quest targets level 8, so it is offered only to players below level 8.
-            if (player.GetScoreList().Count < 8)
+            if (player.GetScoreList().Count < ViewConstant.COIN_POT_LEVEL)
             {
                 AddSpecificQuest(QuestAbstract.QuestTypes.FIND_COIN_POT);
             }
@@ -308,7 +308,7 @@ public class QuestManager
                 QuestReachLevel questReachLevel = new QuestReachLevel();
                 // The reach-level quest never starts below level 5. Example: with 3 levels passed,
                 // the quest runs from 5 to 6.
-                int startedLevel = Mathf.Max(5, player.GetScoreList().Count);
+                int startedLevel = Mathf.Max(ViewConstant.LEVEL_QUESTS_UNLOCKS_AFTER, player.GetScoreList().Count);
                 questReachLevel.Init((LevelNumber)startedLevel,
                                      (LevelNumber)(startedLevel + 1), 1);
                 AddQuest(questReachLevel);
@@ -387,9 +387,9 @@ public class QuestManager
                 QuestFindCoinPot questFindCoinPot = new QuestFindCoinPot();
                 // The coin pot quest runs from at least level 5 up to the fixed level 8, and
                 // rewards 2.
-                int currentLevel = Mathf.Max(5, player.GetScoreList().Count);
+                int currentLevel = Mathf.Max(ViewConstant.LEVEL_QUESTS_UNLOCKS_AFTER, player.GetScoreList().Count);
                 questFindCoinPot.Init((LevelNumber)currentLevel,
-                                      (LevelNumber)8, 2);
+                                      (LevelNumber)ViewConstant.COIN_POT_LEVEL, 2);
                 AddQuest(questFindCoinPot);
                 break;
         }
@@ -416,7 +416,7 @@ public class QuestManager
     public void CheckCollectElement(ElementDescriptor elementDescriptor)
     {
         // Collect progress is ignored until 5 levels are passed.
-        if (player.GetScoreList().Count < 5)
+        if (player.GetScoreList().Count < ViewConstant.LEVEL_QUESTS_UNLOCKS_AFTER)
         {
             return;
         }
@@ -491,7 +491,7 @@ public class QuestManager
     public void UpdateBoosterUse(BoosterType boosterType)
     {
         // Booster use counts only once 5 levels are passed, the same gate as collect quests.
-        if (player.GetScoreList().Count < 5)
+        if (player.GetScoreList().Count < ViewConstant.LEVEL_QUESTS_UNLOCKS_AFTER)
         {
             return;
         }

@@ -10,7 +10,7 @@ public class TutorialData
 	public TweenCallback callBack;
 
 	public List<Vector2> centerRects = new List<Vector2>();
-	public float holeSize = 66;
+	public float holeSize = ViewConstant.TUTORIAL_HOLE_SIZE_GRID;
 	public Vector3 hintPos = new Vector3(0, 0);
 	public Vector3 arrowPos = new Vector3(0, 1000);
 	public string txtButton = "SKIP";

@@ -81,7 +81,7 @@ public class TutorialShroudGrid : MonoBehaviour, IPointerDownHandler, IPointerUp
     /// Shows one hole per stored centre up to the number of hole objects; extra centres are ignored
     /// and unused holes are hidden.
     /// </summary>
-    public void UpdateHighlights(float holeSize = 66f)
+    public void UpdateHighlights(float holeSize = ViewConstant.TUTORIAL_HOLE_SIZE_GRID)
     {
         bool trigger = false;
         // Converts a hole size in canvas pixels to world units: pixels over canvas height times
