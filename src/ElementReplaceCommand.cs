@@ -129,19 +129,7 @@ public sealed class ElementReplaceCommand : MatchGameCoroutineAbstract
         if (dropped)
         {
             replacementList.RemoveAll(r => r == null);
-
-            if (replacementList.Count() == 0)
-            {
-                if (onCompleteHandler!=null)
-                {
-                    onCompleteHandler.Invoke();
-                    onCompleteHandler=null;
-                }
-                else
-                {
-                    activeElementList.Release();
-                }
-            }
+            completeIfEmpty();
         }
     }
     
@@ -172,8 +160,15 @@ public sealed class ElementReplaceCommand : MatchGameCoroutineAbstract
 			}
         }
 
-        // When the list is empty, a registered handler runs once and is then cleared; without one,
-        // the active list is released instead.
+        completeIfEmpty();
+    }
+
+    /// <summary>
+    /// When the list is empty, a registered handler runs once and is then cleared; without one,
+    /// the active list is released instead.
+    /// </summary>
+    private void completeIfEmpty()
+    {
         if (replacementList.Count() == 0)
         {
             if (onCompleteHandler!=null)
