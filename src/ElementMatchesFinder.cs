@@ -134,6 +134,9 @@ public sealed class ElementMatchesFinder : ElementVisitorInterface
 		if (rowMatches.Success)
 		{
 			int index = -1;
+			// The left scan adds the nearest cell first, so the row's left end stands just before
+			// the pattern, or is the pattern when nothing lies left of it.
+			int leftEnd = System.Math.Max(0, rowMatches.IndexOf(pattern) - 1);
 			foreach (IElement element in rowMatches)
 			{
 				index++;
@@ -143,7 +146,7 @@ public sealed class ElementMatchesFinder : ElementVisitorInterface
 					int visitedIndex = colMatches.FindIndex(e => e == element);
 					// An L shape counts as L_SHAPE only when the crossing is at an end of both
 					// runs, for example the corner of a 3x3 L. A T or plus stays HORIZONTAL.
-					rowMatches.Shape = ((index == 0 || index == rowMatches.Count() - 1) && (visitedIndex == 0 || visitedIndex == colMatches.Count() - 1) ? MatchShape.L_SHAPE : MatchShape.HORIZONTAL);
+					rowMatches.Shape = ((index == leftEnd || index == rowMatches.Count() - 1) && (visitedIndex == 0 || visitedIndex == colMatches.Count() - 1) ? MatchShape.L_SHAPE : MatchShape.HORIZONTAL);
 					rowMatches.AddRange(colMatches.Except(new[] {element}));
 					// Only the first crossing column is added, and the shared element is left out
 					// so it is not counted twice.
@@ -161,6 +164,9 @@ public sealed class ElementMatchesFinder : ElementVisitorInterface
 		if (colMatches.Success)
 		{
 			int index = -1;
+			// The upward scan adds the nearest cell first, so the column's top end stands just
+			// before the pattern, or is the pattern when nothing lies above it.
+			int topEnd = System.Math.Max(0, colMatches.IndexOf(pattern) - 1);
 			foreach (IElement element in colMatches)
 			{
 				index++;
@@ -171,7 +177,7 @@ public sealed class ElementMatchesFinder : ElementVisitorInterface
 					int visitedIndex = rowMatches.FindIndex(e => e == element);
 					// The same end-of-both-runs rule applies, turning a vertical match into
 					// L_SHAPE.
-					colMatches.Shape = ((visitedIndex == 0 || visitedIndex == rowMatches.Count() - 1) && (index == 0 || index == colMatches.Count() - 1) ? MatchShape.L_SHAPE : MatchShape.VERTICAL);
+					colMatches.Shape = ((visitedIndex == 0 || visitedIndex == rowMatches.Count() - 1) && (index == topEnd || index == colMatches.Count() - 1) ? MatchShape.L_SHAPE : MatchShape.VERTICAL);
 					colMatches.AddRange(rowMatches.Except(new[] {element}));
 					break;
 				}

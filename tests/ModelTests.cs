@@ -37,6 +37,8 @@ public class ModelTests
 		ElementMatches l = finder.FindAll().Single();
 		Assert.Equal(5, l.Count);
 		Assert.Equal(MatchShape.L_SHAPE, l.Shape);
+		// Found from the row's far end, past the corner, it is still an L.
+		Assert.Equal(MatchShape.L_SHAPE, finder.Find(grid.getElement(4, 2)).Shape);
 
 		// Crossing the middle of the row is a T, which stays a row match.
 		Paint(grid, ElementColor.YELLOW, 2, 0, 3, 0);
@@ -44,6 +46,12 @@ public class ModelTests
 		ElementMatches t = finder.FindAll().Single();
 		Assert.Equal(5, t.Count);
 		Assert.Equal(MatchShape.HORIZONTAL, t.Shape);
+		Assert.Equal(MatchShape.HORIZONTAL, finder.Find(grid.getElement(4, 2)).Shape);
+
+		// A column found from its foot, crossed by a row at its top, is an L.
+		Paint(grid, ElementColor.YELLOW, 3, 1, 4, 1, 4, 2);
+		Paint(grid, ElementColor.GREEN, 2, 0, 3, 0, 2, 2);
+		Assert.Equal(MatchShape.L_SHAPE, finder.Find(grid.getElement(4, 0)).Shape);
 	}
 
 	[Fact]
