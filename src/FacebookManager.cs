@@ -376,9 +376,13 @@ public class FacebookManager
 	public void AcceptRequestsAndSends(List<string> fbids)
 	{
 		SendLife(fbids);
-		for(int i=0; i<fbids.Count; i++)
+		// The life sent answers these friends' asks, which are deleted by their request ids.
+		for(int i=0; i<facebookAppRequests.Count; i++)
 		{
-			DeleteAppRequest(fbids[i]);
+			if(facebookAppRequests[i].GetActionType() == ActionType.ASK_FOR_LIFE && fbids.Contains(facebookAppRequests[i].GetFacebookID()))
+			{
+				DeleteAppRequest(facebookAppRequests[i].GetRequestID());
+			}
 		}
 	}
 

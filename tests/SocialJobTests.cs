@@ -400,6 +400,29 @@ public class SocialJobTests : IDisposable
 	}
 
 	[Fact]
+	public void AcceptingFriendsAsksSendsThemLivesAndDeletesTheAsksAlone()
+	{
+		Game.NewRun();
+		FB.SetAccountForTest("100", "Ann", new[] { ("200", "Bob") }, new[] { ("r1", "200", "askforlife"), ("r2", "200", "sendlife") });
+		SettingsView settings = null;
+		LevelMapRoot map = Game.StartMap(canvas => settings = MapScene(canvas));
+		EngineLoop.Run(1f);
+		settings.OnFacebookButtonClicked();
+		EngineLoop.Run(1f);
+		FacebookManager facebook = Game.Get<FacebookManager>(map);
+		facebook.GetAppRequests();
+		EngineLoop.Run(1f);
+
+		facebook.AcceptRequestsAndSends(new List<string> { "200" });
+		EngineLoop.Run(1f);
+		Assert.Equal(new object[] { "200" }, FB.SentAppRequests.Last()["to"]);
+		facebook.facebookAppRequests.Clear();
+		facebook.GetAppRequests();
+		EngineLoop.Run(1f);
+		Assert.Equal(new[] { "r2" }, facebook.facebookAppRequests.Select(request => request.GetRequestID()));
+	}
+
+	[Fact]
 	public void SettingsPanelShowsVersionAndIdOpensAddressesAndConsentIsKeptAndHonoured()
 	{
 		string folder = Game.NewRun();
