@@ -95,7 +95,7 @@ public abstract class PopupView : View
 			// LEFT sits flush with the parent's left edge: centre = -0.5*sourceWidth + half the
 			// scaled width. It starts one full width further left.
 			transform.localPosition = new Vector3 (mainCameraRectOffset - sourceWidth * 1.5f + (width * scaleX * 0.5f), 0, transform.localPosition.z);
-			SlideIn (new Vector3 (mainCameraRectOffset - sourceWidth * 0.5f + (width * scaleX * 0.5f), 0, transform.localPosition.z), 0.25f, Ease.OutSine);
+			SlideIn (new Vector3 (mainCameraRectOffset - sourceWidth * 0.5f + (width * scaleX * 0.5f), 0, transform.localPosition.z), 0.25f, Ease.OutSine, callBack);
 		}
 		else if (alignType == AlignType.RIGHT) 
 		{
@@ -122,7 +122,7 @@ public abstract class PopupView : View
 		else if (alignType == AlignType.MAIN_MENU) 
 		{
 			transform.localPosition = new Vector3 (mainCameraRectOffset - sourceWidth * 1.5f + (width * scaleX * 0.5f), sourceHeight * 0.5f - height * scaleX * 0.5f, transform.localPosition.z);
-			SlideIn (new Vector3 (mainCameraRectOffset - sourceWidth * 0.5f + (width * scaleX * 0.5f), sourceHeight * 0.5f - height * scaleX * 0.5f, transform.localPosition.z), 0.25f, Ease.OutSine);
+			SlideIn (new Vector3 (mainCameraRectOffset - sourceWidth * 0.5f + (width * scaleX * 0.5f), sourceHeight * 0.5f - height * scaleX * 0.5f, transform.localPosition.z), 0.25f, Ease.OutSine, callBack);
 		}
 		else if (alignType == AlignType.BIRDPEDIA_INFORMATION) 
 		{

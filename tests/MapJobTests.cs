@@ -181,6 +181,8 @@ public class MapJobTests
 		LaterRun(13, 13);
 		LevelDetailPrefab("LEVEL_DETAIL");
 		LevelDetailPrefab("LEVEL_DETAIL_HARD");
+		// The hard level's popup slides in from the left; its leaderboard fills when the slide ends.
+		Resources.Load<GameObject>("prefab/popups/LEVEL_DETAIL_HARD").GetComponent<LevelDetailView>().alignType = PopupView.AlignType.LEFT;
 		LevelMapRoot root = StartMap();
 		EngineLoop.Run(2f);
 		IPlayer player = root.player;
