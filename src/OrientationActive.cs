@@ -20,19 +20,17 @@ public class OrientationActive : UnityEngine.EventSystems.UIBehaviour
 
   protected override void Awake() 
   {
+    // Listens from Awake to OnDestroy, so an object hidden in the other orientation still hears
+    // the screen turn back and shows itself again.
+    OrientationChangeObserver.onOrientationChanging += onOrientationChanging;
+    OrientationChangeObserver.onOrientationChanged += onOrientationChanged;
     ScreenOrientation screenOrientation = OrientationChangeObserver.detectScreenOrientation();
     // Applies the current orientation at once, since the observer raises events only on change.
     onOrientationChanging(screenOrientation);
     onOrientationChanged(screenOrientation);
   }
 
-  protected override void OnEnable() 
-  {
-    OrientationChangeObserver.onOrientationChanging += onOrientationChanging;
-    OrientationChangeObserver.onOrientationChanged += onOrientationChanged;
-  }
-
-  protected override void OnDisable() 
+  protected override void OnDestroy() 
   {
     OrientationChangeObserver.onOrientationChanging -= onOrientationChanging;
     OrientationChangeObserver.onOrientationChanged -= onOrientationChanged;

@@ -183,6 +183,22 @@ public class ViewTests
 	}
 
 	[Fact]
+	public void AnObjectForOneOrientationHidesWhenTheScreenTurnsAndShowsWhenItTurnsBack()
+	{
+		FreshRun();
+		new GameObject("Canvas").AddComponent<OrientationChangeObserver>();
+		GameObject portraitOnly = new GameObject("portrait-only");
+		portraitOnly.SetActive(false);
+		portraitOnly.AddComponent<OrientationActive>().orientation = OrientationActive.OrientationType.Portrait;
+		portraitOnly.SetActive(true);
+
+		Screen.SetResolution(1920, 1080, true);
+		Assert.False(portraitOnly.activeSelf);
+		Screen.SetResolution(1080, 1920, true);
+		Assert.True(portraitOnly.activeSelf);
+	}
+
+	[Fact]
 	public void AMutedSoundChannelPlaysNothingPopupSoundsIncluded()
 	{
 		FreshRun();

@@ -7,6 +7,7 @@ namespace UnityEngine.EventSystems
         protected virtual void Awake() { }
         protected virtual void OnEnable() { }
         protected virtual void OnDisable() { }
+        protected virtual void OnDestroy() { }
         protected virtual void OnRectTransformDimensionsChange() { }
 
         internal void RaiseRectTransformDimensionsChange() { OnRectTransformDimensionsChange(); }
